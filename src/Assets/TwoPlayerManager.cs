@@ -142,7 +142,7 @@ public class TwoPlayerManager : ManagerBaseClass{
 		guiMat[0] = Matrix4x4.TRS(new Vector3(Screen.width*0.5f, 0,0),Quaternion.Euler(0,0,90), new Vector3(1,1,1));
 		
 		SetState(GameState.Kickoff, 0);
-		functionID = GUITools.GetInstance().AddGUIFunction(DrawGUI);
+		functionID = GUITools.GetInstance().AddGUIFunction(new GUIFunctionCallable(DrawGUI));
 	}
 
 	public override void SetState(GameState newState, int para){

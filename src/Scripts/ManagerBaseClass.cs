@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class ManagerBaseClass : MonoBehaviour
@@ -387,6 +386,22 @@ public class ManagerBaseClass : MonoBehaviour
 		string path = Path.Combine(Application.persistentDataPath, "savegame.dat");
 		FileFunctions.WriteFile(path, save, true);
 	}
+
+	public virtual bool CheckForWinner() { return false; }
+	public virtual void ResetCameras() { }
+	public virtual void DrawScore() { }
+	public virtual void SetGoalScale(int goalID) { }
+	public virtual void AddPoint() { }
+	public virtual void PlayAgain() { }
+	public virtual void StartTutorial() { }
+	public virtual void EndTutorial() { }
+	public virtual void EscapeKey() { }
+	public virtual void WrongGoal() { }
+	public virtual void Retry() { }
+	public virtual void NextStage(int next) { }
+	public virtual void FixedUpdate() { }
+	public virtual void Update() { }
+	public virtual void OnDestroy() { }
 
 	public virtual void LoadGame()
 	{

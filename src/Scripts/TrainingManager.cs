@@ -1,7 +1,6 @@
 using System;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class TrainingManager : ManagerBaseClass
@@ -91,7 +90,7 @@ public class TrainingManager : ManagerBaseClass
 		arrowScripts[1].enabled = false;
 		arrowScripts[3].enabled = false;
 		SetState(GameState.Kickoff, 0);
-		functionID = GUITools.GetInstance().AddGUIFunction(new DrawGUICallable(this));
+		functionID = GUITools.GetInstance().AddGUIFunction(new GUIFunctionCallable(DrawGUI));
 	}
 
 	public override void SetState(GameState newState, int para)

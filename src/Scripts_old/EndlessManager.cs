@@ -133,7 +133,7 @@ public class EndlessManager : ManagerBaseClass
 		arrowScripts[3].enabled = false;
 
 		PlayAgain();
-		functionID = GUITools.GetInstance().AddGUIFunction(DrawGUI);
+		functionID = GUITools.GetInstance().AddGUIFunction(new GUIFunctionCallable(DrawGUI));
 	}
 	
 	public override void PlayAgain()

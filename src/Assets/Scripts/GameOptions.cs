@@ -22,7 +22,7 @@ public class GameOptions : ListWindow {
 		backButtonTextID = 42;
 		
 		list.maxScrollDist = 0.3f;
-		list.drawFunction = DrawList;
+		list.drawFunction = new GUIFunctionCallable<bool>(DrawList);
 	}
 	
 	public virtual void DrawList (bool canButtonPress) {

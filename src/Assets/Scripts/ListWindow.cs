@@ -20,13 +20,13 @@ public class ListWindow : MonoBehaviour {
 		list.SetRect (0.18f, 0.2f, 0.64f, 0.6f);
 		list.isActive = true;
 
-		list.drawFunction = DrawList;
+		list.drawFunction = new GUIFunctionCallable(DrawList);
 
 		isEnabled = true;
 		boxSize = 0.8f;
 		list.maxScrollDist = boxSize - 0.6f;
 		
-		functionID = GUITools.GetInstance().AddGUIFunction (DrawGUI);
+		functionID = GUITools.GetInstance().AddGUIFunction (new GUIFunctionCallable(DrawGUI));
 	}
 	
 	public virtual void Update () {

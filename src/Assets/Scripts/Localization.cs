@@ -52,7 +52,7 @@ public class Localization : ListWindow {
 		captionTextID = 64;
 		backButtonTextID = 38;
 		
-		list.drawFunction = DrawList;
+		list.drawFunction = new GUIFunctionCallable(DrawList);
 	}
 	
 	public override void DrawList () {

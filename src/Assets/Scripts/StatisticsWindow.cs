@@ -21,7 +21,7 @@ public class StatisticsWindow : ListWindow {
 	
 	public override void Start () {
 		base.Start();
-		list.drawFunction = DrawList;
+		list.drawFunction = new GUIFunctionCallable<bool>(DrawList);
 		
 		captionTextID = 69;
 		backButtonTextID = 68;

@@ -66,7 +66,7 @@ public class AvatarCreator : MonoBehaviour
 	public virtual void Init()
 	{
 		menuButtons = gameObject.GetComponent(typeof(GUIButtons)) as GUIButtons;
-		menuButtons.action = ClickMenuButton;
+		menuButtons.action = new GUIFunctionCallable(ClickMenuButton);
 		
 		// the avatar is default visible
 		cameraScript = GameObject.FindGameObjectWithTag("MainCamera").GetComponent("CameraScript") as CameraScript;
@@ -80,8 +80,8 @@ public class AvatarCreator : MonoBehaviour
 		colorPicker = Instantiate(colorPickerPrefab, new Vector3(0,0,0), Quaternion.identity) as GameObject;
 		colorPickerScript = colorPicker.GetComponent("GUIColorPicker") as GUIColorPicker;
 		colorPickerScript.SetRect (0.02f, 0.2f, 0.47f, 0.78f);
-		colorPickerScript.onClickButton = ApplyColor;
-		colorPickerScript.onChangeColor = SetSkinColor;
+		colorPickerScript.onClickButton = new GUIFunctionCallable<Color>(ApplyColor);
+		colorPickerScript.onChangeColor = new GUIFunctionCallable<Color>(SetSkinColor);
 		
 		buttonheight = 0.1f * (float)Screen.width / (float)Screen.height;
 		
@@ -116,18 +116,18 @@ public class AvatarCreator : MonoBehaviour
 		texturePicker = Instantiate(texturePickerPrefab, new Vector3(0,0,0), Quaternion.identity) as GameObject;
 		texturePickerScript = texturePicker.GetComponent("GUITexturePicker") as GUITexturePicker;
 		texturePickerScript.textures = trikots;
-		texturePickerScript.onClickButton = ApplyTrikot;
-		texturePickerScript.onChangeTexture = SetTrikot;
+		texturePickerScript.onClickButton = new GUIFunctionCallable<int>(ApplyTrikot);
+		texturePickerScript.onChangeTexture = new GUIFunctionCallable<int>(SetTrikot);
 		
 		// properties of the appearance modification menu
 		appearanceList = gameObject.AddComponent(typeof(GUIScrollList)) as GUIScrollList;
 		appearanceList.SetRect(0.02f, 0.2f, 0.47f, 0.6f);
-		appearanceList.drawFunction = DrawAppearanceList;
+		appearanceList.drawFunction = new GUIFunctionCallable<bool>(DrawAppearanceList);
 		appearanceList.isActive = false;
 		appearanceList.maxScrollDist = 0.7f;
 		
 		// register the draw GUI function to GUITools
-		functionID = GUITools.GetInstance().AddGUIFunction(DrawGUI);
+		functionID = GUITools.GetInstance().AddGUIFunction(new GUIFunctionCallable(DrawGUI));
 		
 		isActive = true;
 	}
@@ -151,7 +151,7 @@ public class AvatarCreator : MonoBehaviour
 			avatarLoader = Instantiate(avatarLoaderPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 			AvatarLoader avatarLoaderScript = avatarLoader.GetComponent("AvatarLoader") as AvatarLoader;
 			
-			avatarLoaderScript.action = LeaveAvatarLoader;
+			avatarLoaderScript.action = new GUIFunctionCallable(LeaveAvatarLoader);
 			avatarLoaderScript.LoadXMLFileList();
 			avatarLoaderScript.buttonString = Localization.GetText(Translation.SELECT);
 			AdMobPlugin.HideBannerView();
@@ -160,7 +160,7 @@ public class AvatarCreator : MonoBehaviour
 			avatarLoader = Instantiate(avatarLoaderPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 			AvatarLoader avatarLoaderScript2 = avatarLoader.GetComponent("AvatarLoader") as AvatarLoader;
 			
-			avatarLoaderScript2.action = DeleteAvatarCallback;
+			avatarLoaderScript2.action = new GUIFunctionCallable(DeleteAvatarCallback);
 			avatarLoaderScript2.LoadXMLFileList();
 			avatarLoaderScript2.buttonString = Localization.GetText(Translation.DELETE);
 			AdMobPlugin.HideBannerView();

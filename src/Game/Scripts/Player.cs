@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityScript.Lang;
 using System.Linq;
 using Boo.Lang;
 
@@ -63,6 +62,9 @@ public class Player : MonoBehaviour
 	//terrain
 	public LayerMask  worldMask;
 	public LayerMask  ballMask;
+
+    public const int Human = 1;
+    public const int NormalAI = 2;
 
     [NonSerialized]
     public static int ownID = 1; //if > 0, then this player represents the player with this ID

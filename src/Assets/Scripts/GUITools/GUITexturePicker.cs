@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Boo.Lang;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class GUITexturePicker : MonoBehaviour
@@ -31,7 +30,7 @@ public class GUITexturePicker : MonoBehaviour
 	public virtual void Start()
 	{
 		this.list = (GUIScrollList)this.gameObject.AddComponent(typeof(GUIScrollList));
-		this.list.drawFunction = () => this.DrawList();
+		this.list.drawFunction = new GUIFunctionCallable(this.DrawList);
 		this.list.isActive = false;
 		this.list.SetRect(0.02f, 0.2f, 0.47f, 0.78f);
 		this.list.maxScrollDist = 0.7f;
@@ -39,7 +38,7 @@ public class GUITexturePicker : MonoBehaviour
 		this.checkRect = GUITools.GetRect(0, 0, 0.47f, 0.78f);
 		this.texRectWidth = 0.205f;
 		this.texRectHeight = 0.16f;
-		this.functionID = GUITools.GetInstance().AddGUIFunction(new CallableAction(this.DrawGUI));
+		this.functionID = GUITools.GetInstance().AddGUIFunction(new GUIFunctionCallable(this.DrawGUI));
 		this.isActive = false;
 	}
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Boo.Lang;
 using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class GUITools : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class ModalDialog : MonoBehaviour

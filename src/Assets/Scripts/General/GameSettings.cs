@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Xml.Serialization;
 using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [System.Serializable]
 [XmlRootAttribute("GameSettings")]

@@ -129,7 +129,7 @@ public class Gamemanager : ManagerBaseClass {
 		kiStrength = GameSettings.settings.aiValues[GameSettings.settings.kiStrength-1];//between 1 and max. strength
 		}
 		SetState(GameState.Kickoff,0);
-		functionID = GUITools.GetInstance().AddGUIFunction(DrawGUI);
+		functionID = GUITools.GetInstance().AddGUIFunction(new GUIFunctionCallable(DrawGUI));
 	}
 	
 	public override void SetState(GameState newState, int para) {

@@ -13,3 +13,16 @@ public class GUIFunctionCallable : Boo.Lang.ICallable {
 		return null;
 	}
 }
+
+public class GUIFunctionCallable<T> : Boo.Lang.ICallable {
+	private readonly Action<T> function;
+
+	public GUIFunctionCallable(Action<T> function){
+		this.function = function;
+	}
+
+	public object Call(object[] args){
+		this.function((T)args[0]);
+		return null;
+	}
+}

@@ -45,7 +45,7 @@ public class TutorialManager : ManagerBaseClass {
 		loader = new TutorialLoader();
 		loader.LoadTutorial();
 		
-		functionID = GUITools.GetInstance().AddGUIFunction(DrawGUI);
+		functionID = GUITools.GetInstance().AddGUIFunction(new GUIFunctionCallable(DrawGUI));
 	}
 
 	/*! 
@@ -62,8 +62,8 @@ public class TutorialManager : ManagerBaseClass {
 		Time.timeScale = 0.5f;
 		Time.fixedDeltaTime *= Time.timeScale;	
 		
-		playerScript[0].StartGame(PlayerData.LoadXML("germany"), 1, GameSettings.settings, null);
-		playerScript[1].StartGame(PlayerData.LoadXML("sweden"), 2, GameSettings.settings, typeof(DefKI));
+		playerScript[0].StartGame(PlayerData.LoadXML("Germany"), 1, GameSettings.settings, null);
+		playerScript[1].StartGame(PlayerData.LoadXML("Sweden"), 2, GameSettings.settings, typeof(DefKI));
 		
 		SetArrows();
 		arrowScripts[0].enabled = true;

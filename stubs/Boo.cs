@@ -1,0 +1,24 @@
+// Stand-in for the Boo runtime (UnityScript's library, not served): the callable interface and the runtime helpers the compiled scripts call.
+namespace Boo.Lang
+{
+	public interface ICallable
+	{
+		object Call(object[] args);
+	}
+}
+
+namespace Boo.Lang.Runtime
+{
+	public static class RuntimeServices
+	{
+		public static string op_Addition(string a, string b) { return (a ?? "") + (b ?? ""); }
+		public static string op_Addition(object a, string b) { return (a == null ? "" : a.ToString()) + (b ?? ""); }
+		public static string op_Addition(string a, object b) { return (a ?? "") + (b == null ? "" : b.ToString()); }
+
+		public static bool EqualityOperator(object a, object b)
+		{
+			if (a == null || b == null) return a == null && b == null;
+			return a.Equals(b);
+		}
+	}
+}
