@@ -158,10 +158,10 @@ public class TwoPlayerManager : ManagerBaseClass{
 				playerScript[1].avatarScript.SetAnimation(AvatarAni.Play);
 				
 				if (GameSettings.settings.goalHandicap != 0){
-					if (scores[0] > scores[1]) SetGoalScale(1);
-					if (scores[1] > scores[0]) SetGoalScale(0);
+					if (scores[0] > scores[1]) SetGoalScale(0);
+					if (scores[1] > scores[0]) SetGoalScale(1);
 					if (scores[1] == scores[0]){
-						if (goalScripts[0].scale > goalScripts[1].scale) SetGoalScale(1); else SetGoalScale(0);
+						if (goalScripts[0].scale > goalScripts[1].scale) SetGoalScale(0); else SetGoalScale(1);
 					}
 				}
 				System.GC.Collect();
