@@ -62,6 +62,7 @@ public static class Program
 				else GUI.Click(rest);
 				for (int i = 0; i < 10 && GUI.pending; i++) Engine.Frame();
 				if (GUI.pending) Console.WriteLine("no button " + rest);
+				else Engine.Frame();
 				GUI.ClearPending();
 				break;
 			case "type":
