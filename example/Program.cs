@@ -58,15 +58,14 @@ public static class Program
 					if (go.tag != "Untagged") Console.WriteLine(go.tag + " " + go.name + " " + go.transform.position);
 				break;
 			case "click":
-				if (rest.StartsWith("#")) GUI.ClickNumber(int.Parse(rest.Substring(1)));
+			case "type":
+				if (words[0] == "type") GUI.Type(rest);
+				else if (rest.StartsWith("#")) GUI.ClickNumber(int.Parse(rest.Substring(1)));
 				else GUI.Click(rest);
 				for (int i = 0; i < 10 && GUI.pending; i++) Engine.Frame();
-				if (GUI.pending) Console.WriteLine("no button " + rest);
+				if (GUI.pending) Console.WriteLine("nothing took " + line);
 				else Engine.Frame();
 				GUI.ClearPending();
-				break;
-			case "type":
-				GUI.Type(rest);
 				break;
 			case "touch": Input.TouchDown(ScreenPoint(words)); Engine.Frame(); break;
 			case "move": Input.TouchMove(ScreenPoint(words)); Engine.Frame(); break;

@@ -68,6 +68,6 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		Assert.Empty(Engine.errors.Select(e => e.ToString()));
-		Directory.Delete(data, true);
+		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 }
