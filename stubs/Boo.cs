@@ -11,14 +11,10 @@ namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices
 	{
-		public static string op_Addition(string a, string b) { return (a ?? "") + (b ?? ""); }
-		public static string op_Addition(object a, string b) { return (a == null ? "" : a.ToString()) + (b ?? ""); }
-		public static string op_Addition(string a, object b) { return (a ?? "") + (b == null ? "" : b.ToString()); }
+		public static string op_Addition(string a, string b) { return a + b; }
+		public static string op_Addition(object a, string b) { return a + b; }
+		public static string op_Addition(string a, object b) { return a + b; }
 
-		public static bool EqualityOperator(object a, object b)
-		{
-			if (a == null || b == null) return a == null && b == null;
-			return a.Equals(b);
-		}
+		public static bool EqualityOperator(object a, object b) { return Equals(a, b); }
 	}
 }

@@ -24,28 +24,25 @@ public class GameServer
 		foreach (string line in File.ReadAllLines(dataFile))
 		{
 			string[] p = line.Split(';');
-			if (p.Length < 4) continue;
 			players.Add(new Player { id = Int(p[0]), name = p[1], points = Int(p[2]), highscore = Int(p[3]) });
 		}
 	}
 
 	void Save()
 	{
-		string dir = Path.GetDirectoryName(Path.GetFullPath(dataFile));
-		Directory.CreateDirectory(dir);
 		File.WriteAllLines(dataFile, players.Select(p => string.Join(";", p.id.ToString(Inv), p.name, p.points.ToString(Inv), p.highscore.ToString(Inv))));
 	}
 
-	static int Int(string s) { return (int)double.Parse(s.Trim(), Inv); }
+	static int Int(string s) { return int.Parse(s, Inv); }
 	// names go into ';'-separated lines and ','-separated ranking entries
-	static string Clean(string name) { return (name ?? "").Replace(';', '_').Replace(',', '_').Replace('\n', ' ').Replace('\r', ' '); }
+	static string Clean(string name) { return name.Replace(';', '_').Replace(',', '_'); }
 	Player Find(Dictionary<string, string> f) { int id = Int(f["id"]); return players.FirstOrDefault(p => p.id == id); }
 
 	public string Handle(string url, Dictionary<string, string> fields)
 	{
 		string path = url.Split('?')[0];
 		string script = path.Substring(path.LastIndexOf('/') + 1);
-		if (script.EndsWith(".php")) script = script.Substring(0, script.Length - 4);
+		script = script.Substring(0, script.Length - 4);
 		Player pl;
 		switch (script)
 		{

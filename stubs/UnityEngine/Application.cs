@@ -5,14 +5,14 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { English, German, French, Italian, Spanish, Swedish, Unknown }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+	public enum SystemLanguage { English }
 
 	public static class Application
 	{
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "littleFootball");
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
 	}
 
 	public static class Screen
@@ -25,7 +25,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine(message); }
 	}
 
@@ -41,7 +40,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public float fieldOfView = 60;
 
 		public static Camera main
 		{
@@ -53,13 +51,12 @@ namespace UnityEngine
 		}
 
 		float aspect { get { return rect.width * Screen.width / (rect.height * Screen.height); } }
-		float halfHeight(float z) { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2) * z; }
+		float halfHeight(float z) { return (float)Math.Tan(60 * Mathf.Deg2Rad / 2) * z; }
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			float h = halfHeight(p.z);
-			if (h == 0) return new Vector3(0.5f, 0.5f, p.z);
 			return new Vector3(0.5f + p.x / (2 * h * aspect), 0.5f + p.y / (2 * h), p.z);
 		}
 
@@ -85,14 +82,11 @@ namespace UnityEngine
 
 		public string text { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
 
 		public WWW(string url, WWWForm form)
 		{
-			text = "";
 			if (Application.internetReachability == NetworkReachability.NotReachable) { error = "offline"; return; }
-			if (server == null) { error = "no server"; return; }
-			try { text = server(url, new Dictionary<string, string>(form == null ? new Dictionary<string, string>() : form.fields)) ?? ""; }
+			try { text = server(url, form.fields); }
 			catch (Exception e) { error = e.Message; }
 		}
 	}

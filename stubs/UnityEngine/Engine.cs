@@ -16,7 +16,7 @@ namespace UnityEngine
 
 		public static readonly List<Exception> errors = new List<Exception>();
 		public static bool Started { get; private set; }
-		public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed); } }
+		public static IEnumerable<GameObject> Objects { get { return objects; } }
 
 		public static GameObject Prefab(string name, GameObject parent = null)
 		{
@@ -74,7 +74,6 @@ namespace UnityEngine
 
 		internal static void Awake(Component c)
 		{
-			if (c.awoken || c.destroyed || !c.go.live) return;
 			c.awoken = true;
 			if (c is MonoBehaviour) Call(c, "Awake");
 		}
@@ -107,7 +106,7 @@ namespace UnityEngine
 		static MethodInfo FindMessage(Type type, string message)
 		{
 			if (messages.TryGetValue((type, message), out MethodInfo found)) return found;
-			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
+			for (Type t = type; t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
 				found = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
 			return messages[(type, message)] = found;
 		}
@@ -120,17 +119,10 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			if (routine == null) return null;
 			var co = new Coroutine(owner, routine);
 			co.Step();
 			if (!co.done) coroutines.Add(co);
 			return co;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			foreach (Coroutine co in coroutines.Where(co => ReferenceEquals(co.owner, owner))) co.done = true;
-			coroutines.RemoveAll(co => co.done);
 		}
 
 		static void ResumeCoroutines()
@@ -167,7 +159,6 @@ namespace UnityEngine
 			if (obj.destroyed) return;
 			if (obj is GameObject g)
 			{
-				if (g.isPrefab) return;
 				List<GameObject> tree = g.GetComponentsInChildren(typeof(Transform)).Select(t => t.gameObject).ToList();
 				foreach (Component c in tree.SelectMany(o => o.components.ToList()))
 					if (c.awoken && c is MonoBehaviour) Call(c, "OnDestroy");
@@ -181,12 +172,10 @@ namespace UnityEngine
 			}
 			else if (obj is Component c)
 			{
-				if (c is Transform || c.go.isPrefab) return;
 				if (c.awoken && c is MonoBehaviour) Call(c, "OnDestroy");
 				c.destroyed = true;
 				c.go.components.Remove(c);
 			}
-			else obj.destroyed = true;
 		}
 	}
 
@@ -199,8 +188,6 @@ namespace UnityEngine
 		public static float time { get { return (float)gameTime; } }
 		public static float realtimeSinceStartup { get { return (float)realTime; } }
 		public static int frameCount { get; private set; }
-
-		static Time() { Reset(); }
 
 		internal static void Reset()
 		{

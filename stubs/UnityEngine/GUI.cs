@@ -14,7 +14,7 @@ namespace UnityEngine
 	public static class GUI
 	{
 		static GUISkin currentSkin, defaultSkin;
-		static int buttons, groups;
+		static int buttons;
 		static string clickText, typedText;
 		static int clickNumber;
 
@@ -22,8 +22,8 @@ namespace UnityEngine
 		public static List<GUIControl> lastFrame = new List<GUIControl>();
 
 		public static GUISkin skin { get { return currentSkin ?? (defaultSkin ?? (defaultSkin = new GUISkin())); } set { currentSkin = value; } }
-		public static Matrix4x4 matrix { get; set; }
-		public static Color contentColor { get; set; }
+		public static Matrix4x4 matrix { set { } }
+		public static Color contentColor { set { } }
 
 		// Host API.
 		public static void Click(string text) { clickText = text; }
@@ -32,20 +32,17 @@ namespace UnityEngine
 		public static bool pending { get { return clickText != null || clickNumber > 0 || typedText != null; } }
 		public static void ClearPending() { clickText = null; clickNumber = 0; typedText = null; }
 
-		static GUI() { BeginCall(); }
-
 		internal static void Reset()
 		{
 			ClearPending();
 			controls = new List<GUIControl>();
 			lastFrame = new List<GUIControl>();
 			currentSkin = defaultSkin = null;
-			BeginCall();
 		}
 		internal static void BeginFrame() { controls = new List<GUIControl>(); buttons = 0; BeginCall(); }
 		internal static void EndFrame() { lastFrame = controls; }
-		// Like Unity, every OnGUI call starts with the default skin, matrix and colour.
-		internal static void BeginCall() { currentSkin = null; matrix = Matrix4x4.identity; contentColor = Color.white; groups = 0; }
+		// Like Unity, every OnGUI call starts with the default skin.
+		internal static void BeginCall() { currentSkin = null; }
 
 		static void Record(string kind, string text, int number = 0) { controls.Add(new GUIControl { kind = kind, text = text ?? "", number = number }); }
 		static string Name(Texture t) { return t == null ? "" : t.name; }
@@ -54,7 +51,7 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { Record("Label", text); }
 		public static void Box(Rect position, string text) { Record("Box", text); }
 		public static bool Button(Rect position, Texture image) { return Press(Name(image)); }
-		public static bool Button(Rect position, string text) { return Press(text ?? ""); }
+		public static bool Button(Rect position, string text) { return Press(text); }
 		static bool Press(string text)
 		{
 			int n = ++buttons;
@@ -84,8 +81,8 @@ namespace UnityEngine
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { Record("Slider", Number(value)); return value; }
 		public static float VerticalScrollbar(Rect position, float value, float size, float topValue, float bottomValue) { Record("Scrollbar", Number(value)); return value; }
 
-		public static void BeginGroup(Rect position) { groups++; }
-		public static void EndGroup() { if (groups > 0) groups--; }
+		public static void BeginGroup(Rect position) { }
+		public static void EndGroup() { }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 		public static void EndScrollView() { }
 		public static void SetNextControlName(string name) { }
@@ -113,12 +110,11 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Texture2D background;
-		public Color textColor = Color.black;
 	}
 
 	public class RectOffset
 	{
-		public int left, right, top, bottom;
+		public int left;
 	}
 
 	public class Font : Object
@@ -126,7 +122,7 @@ namespace UnityEngine
 		public void RequestCharactersInTexture(string characters, int size) { }
 		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
 		{
-			info = new CharacterInfo { advance = System.Math.Max(1, (int)(size * 0.6f)) };
+			info = new CharacterInfo { advance = (int)(size * 0.6f) };
 			return true;
 		}
 	}
@@ -136,7 +132,7 @@ namespace UnityEngine
 		public int advance;
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum TextAnchor { UpperCenter, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum FontStyle { Normal, Bold }
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public struct Touch
 	{
@@ -11,7 +11,6 @@ namespace UnityEngine
 		public Vector2 deltaPosition;
 		public float deltaTime;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	public static class Input

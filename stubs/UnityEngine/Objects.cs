@@ -24,12 +24,8 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return ReferenceEquals(this, o); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-		public override string ToString() { return name; }
-		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation, true); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, position, rotation, true); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, Vector3.zero, Quaternion.identity, false); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, position, rotation); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.QueueDestroy(obj, Time.time + t); }
@@ -42,7 +38,6 @@ namespace UnityEngine
 		readonly bool prefab;
 		string objectTag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		internal GameObject(string name, bool prefab)
 		{
@@ -58,7 +53,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public string tag { get { return objectTag; } set { objectTag = value; } }
 		public int layer;
-		public bool isPrefab { get { return prefab; } }
 		internal bool live { get { return !prefab && !destroyed; } }
 
 		public Component AddComponent(Type type)
@@ -92,7 +86,6 @@ namespace UnityEngine
 			foreach (Transform child in t.children) Collect(child, type, found);
 		}
 
-		public static GameObject Find(string name) { return Engine.Objects.FirstOrDefault(o => o.name == name); }
 		public static GameObject FindGameObjectWithTag(string tag) { return Engine.Objects.FirstOrDefault(o => o.tag == tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.Objects.Where(o => o.tag == tag).ToArray(); }
 	}
@@ -104,12 +97,10 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public override string name { get { return go.name; } set { go.name = value; } }
+		public override string name { get { return go.name; } }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(string typeName) { return go.GetComponent(typeName); }
 		public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
 	}
 
@@ -121,7 +112,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 
 	public class Transform : Component
@@ -134,7 +124,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return scale; } set { scale = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale { get { return parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale); } }
 		public Vector3 position
@@ -153,8 +142,6 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		// Setting the parent keeps the world position, rotation and scale.
 		public Transform parent
@@ -176,8 +163,6 @@ namespace UnityEngine
 		internal void Detach() { if (parentTransform != null) parentTransform.children.Remove(this); parentTransform = null; }
 
 		public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -189,7 +174,7 @@ namespace UnityEngine
 			return t;
 		}
 
-		static Vector3 Inverse(Vector3 s) { return new Vector3(s.x != 0 ? 1 / s.x : 0, s.y != 0 ? 1 / s.y : 0, s.z != 0 ? 1 / s.z : 0); }
+		static Vector3 Inverse(Vector3 s) { return new Vector3(1 / s.x, 1 / s.y, 1 / s.z); }
 	}
 
 	// Instantiate: copies a hierarchy with new components whose serialized fields are copied, references into the hierarchy remapped.
@@ -197,25 +182,18 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-		internal static Object Clone(Object original, Vector3 position, Quaternion rotation, bool placed)
+		internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
 		{
-			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null)
-			{
-				Object copy = original.ShallowCopy();
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			var source = (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			var pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject root = CopyTree(source, null, map, pairs);
 			root.name = source.name + "(Clone)";
-			if (placed) { root.transform.localPosition = position; root.transform.localRotation = rotation; }
+			root.transform.localPosition = position;
+			root.transform.localRotation = rotation;
 			foreach (var p in pairs) CopyFields(p.Key, p.Value, map);
-			if (Engine.Started)
-				foreach (var p in pairs) Engine.Awake(p.Value);
-			return map[original];
+			foreach (var p in pairs) Engine.Awake(p.Value);
+			return root;
 		}
 
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
@@ -230,7 +208,7 @@ namespace UnityEngine
 			map[src.transform] = t;
 			foreach (Component c in src.components)
 			{
-				if (c is Transform || c.destroyed) continue;
+				if (c is Transform) continue;
 				var n = (Component)Activator.CreateInstance(c.GetType(), true);
 				n.go = copy;
 				copy.components.Add(n);

@@ -11,10 +11,7 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 	}
 
-	public class Collider : Component
-	{
-		public bool enabled = true;
-	}
+	public class Collider : Component { }
 
 	public class SphereCollider : Collider
 	{
@@ -24,7 +21,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 	}
 
@@ -35,7 +31,7 @@ namespace UnityEngine
 		public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask)
 		{
 			foreach (Collider c in Engine.Objects.Where(o => (layerMask & (1 << o.layer)) != 0).SelectMany(o => o.components.OfType<Collider>()))
-				if (c.enabled && !c.destroyed && Distance(start, end, c) <= radius) return true;
+				if (Distance(start, end, c) <= radius) return true;
 			return false;
 		}
 
@@ -50,7 +46,7 @@ namespace UnityEngine
 			}
 			if (c is BoxCollider b)
 			{
-				Vector3 centre = c.transform.position + b.center;
+				Vector3 centre = c.transform.position;
 				Vector3 half = Vector3.Scale(b.size, scale) * 0.5f;
 				half = new Vector3(Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z));
 				// The distance to a convex box is convex along the segment: a ternary search finds its minimum.

@@ -4,55 +4,25 @@ using UnityEngine;
 [System.Serializable]
 public class AdWallManager : MonoBehaviour
 {
-	public GameObject[] arrows; //!< The walls' arrows; their Renderers are on while the time runs.
+	public GameObject[] arrows;
 
 	private static AdWallManager instance;
-	private float arrowTime; //!< Real seconds the arrows are still shown.
-
-	public AdWallManager()
-	{
-		this.arrows = new GameObject[0];
-		this.arrowTime = 0;
-	}
+	private float arrowsUntil; //!< Real time until which the arrows are shown.
 
 	public virtual void Awake()
 	{
 		instance = this;
-		this.ShowArrows(false);
 	}
 
 	//! Shows the arrows for seconds (real time); 0 hides them.
 	public static void SetArrowTime(float seconds)
 	{
-		if (instance == null)
-			return;
-		instance.arrowTime = seconds;
-		instance.ShowArrows(seconds > 0);
+		instance.arrowsUntil = Time.realtimeSinceStartup + seconds;
 	}
 
 	public virtual void Update()
 	{
-		if (this.arrowTime <= 0)
-			return;
-		if (Time.timeScale > 0)
-			this.arrowTime -= Time.deltaTime / Time.timeScale;
-		if (this.arrowTime <= 0)
-		{
-			this.arrowTime = 0;
-			this.ShowArrows(false);
-		}
-	}
-
-	protected virtual void ShowArrows(bool show)
-	{
-		if (this.arrows == null)
-			return;
 		foreach (GameObject arrow in this.arrows)
-		{
-			if (arrow == null)
-				continue;
-			foreach (Component c in arrow.GetComponentsInChildren(typeof(Renderer)))
-				(c as Renderer).enabled = show;
-		}
+			arrow.GetComponent<Renderer>().enabled = Time.realtimeSinceStartup < this.arrowsUntil;
 	}
 }

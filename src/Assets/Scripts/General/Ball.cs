@@ -5,36 +5,21 @@ using UnityEngine;
 [System.Serializable]
 public class Ball : MonoBehaviour
 {
-	public Vector3 vel; //!< Velocity (the players' CheckBall changes it).
+	public Vector3 vel;
 	public float rotation; //!< Spin about z in degrees per second.
-	public int lastTouchedBy; //!< Index (0/1) of the player who touched the ball last.
-
-	public float gravity; //!< Downward acceleration.
-	public float bounce; //!< Part of the speed kept across a surface when bouncing.
-	public float friction; //!< Slowing of the horizontal speed while on the ground (per second).
+	public int lastTouchedBy;
 
 	private const float GoalLine = 48; //!< |x| of the goal lines.
 	private const float BarHeight = 5; //!< Height of a crossbar at Goal.scale 1.
-	private const float GoalDepth = 4; //!< Depth of a goal at Goal.scale 1 (up to scale 2).
 	private const float BarHalfThickness = 0.15f;
-	private const float NetBounce = 0.2f; //!< Part of the speed kept when the ball hits the back of a goal.
-	private const float MinBounce = 1; //!< Slower bounces from the ground stop: the ball rolls.
-	private const float MaxSpeed = 50;
-	private const float SpinDecay = 0.5f; //!< Decay of the spin in the air (per second).
+	private const float Bounce = 0.6f; //!< Part of the speed kept across a surface when bouncing.
 
-	private GameObject leftGoal;
-	private GameObject rightGoal;
-	private Goal leftGoalScript;
-	private Goal rightGoalScript;
+	private Goal[] goals = new Goal[2]; //!< 0 the left goal (player 0's), 1 the right one.
 
-	public Ball()
+	public virtual void Awake()
 	{
-		this.vel = Vector3.zero;
-		this.rotation = 0;
-		this.lastTouchedBy = 0;
-		this.gravity = 20;
-		this.bounce = 0.6f;
-		this.friction = 0.8f;
+		foreach (GameObject g in GameObject.FindGameObjectsWithTag("latte"))
+			this.goals[g.transform.position.x < 0 ? 0 : 1] = g.GetComponent<Goal>();
 	}
 
 	public virtual void Respawn(GameObject spawn)
@@ -44,96 +29,53 @@ public class Ball : MonoBehaviour
 		this.rotation = 0;
 	}
 
-	//! The ball's radius, from its SphereCollider.
-	protected virtual float GetRadius()
-	{
-		SphereCollider sphere = this.GetComponent<SphereCollider>();
-		if (sphere == null)
-			return 0.5f;
-		Vector3 s = this.transform.lossyScale;
-		return sphere.radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-	}
-
 	public virtual void FixedUpdate()
 	{
 		ManagerBaseClass m = ManagerBaseClass.manager;
-		if (m == null || m.pause)
-			return;
 		GameState s = m.GetState();
-		if (s != GameState.Playing && s != GameState.Goal && s != GameState.Out && s != GameState.End)
+		if (m.pause || s == GameState.Menu || s == GameState.Kickoff || s == GameState.GoalKick)
 			return;
 
 		float dt = Time.deltaTime;
-		float r = this.GetRadius();
-		this.FindGoals();
+		float r = this.GetComponent<SphereCollider>().radius;
 
-		// flight
-		this.vel.y -= this.gravity * dt;
-		if (this.vel.magnitude > MaxSpeed)
-			this.vel = this.vel.normalized * MaxSpeed;
+		this.vel.y -= 20 * dt;
+		if (this.vel.magnitude > 50)
+			this.vel = this.vel.normalized * 50;
 		Vector3 pos = this.transform.position + this.vel * dt;
 
 		// ground (top at y = 0)
-		bool grounded = false;
-		if (pos.y - r <= 0)
+		bool grounded = pos.y - r <= 0;
+		if (grounded)
 		{
 			pos.y = r;
-			grounded = true;
 			this.Land(dt);
 		}
-
-		// crossbars and field ends, per side
-		grounded |= this.CollideGoal(ref pos, r, -1, this.GetScale(this.leftGoalScript), dt);
-		grounded |= this.CollideGoal(ref pos, r, 1, this.GetScale(this.rightGoalScript), dt);
-
+		grounded |= this.CollideGoal(ref pos, r, 0, dt);
+		grounded |= this.CollideGoal(ref pos, r, 1, dt);
 		this.transform.position = pos;
 
 		// spin: rolls on the ground, decays in the air
 		if (grounded && this.vel.y == 0)
 			this.rotation = -this.vel.x / r * Mathf.Rad2Deg;
 		else
-			this.rotation /= 1 + SpinDecay * dt;
+			this.rotation /= 1 + 0.5f * dt;
 		this.transform.rotation = Quaternion.AngleAxis(this.rotation * dt, Vector3.forward) * this.transform.rotation;
 
-		if (s == GameState.Playing)
-			this.Decide(m, pos, r);
-	}
-
-	//! Goal, out or target hit (only while playing).
-	protected virtual void Decide(ManagerBaseClass m, Vector3 pos, float r)
-	{
-		if (pos.x < -GoalLine)
-		{
-			// player 0's goal: a goal here is player 1's
-			if (pos.y < BarHeight * this.GetScale(this.leftGoalScript))
-				m.SetState(GameState.Goal, 1);
-			else
-				m.SetState(GameState.Out, 0);
+		if (s != GameState.Playing)
 			return;
-		}
-		if (pos.x > GoalLine)
+		if (Mathf.Abs(pos.x) > GoalLine)
 		{
-			if (pos.y < BarHeight * this.GetScale(this.rightGoalScript))
-				m.SetState(GameState.Goal, 0);
+			int side = pos.x < 0 ? 0 : 1; // the player whose goal line it crossed
+			if (pos.y < BarHeight * this.goals[side].scale)
+				m.SetState(GameState.Goal, 1 - side);
 			else
-				m.SetState(GameState.Out, 1);
-			return;
+				m.SetState(GameState.Out, side);
 		}
-		if (MainMenu.GetInstance() != null && MainMenu.GetGameMode() == GameMode.Endless)
+		else if (MainMenu.GetGameMode() == GameMode.Endless)
 		{
 			GameObject target = GameObject.FindGameObjectWithTag("Target");
-			if (target == null)
-				return;
-			float targetRadius = 0;
-			Vector3 centre = target.transform.position;
-			SphereCollider sphere = target.GetComponent<SphereCollider>();
-			if (sphere != null)
-			{
-				Vector3 ts = target.transform.lossyScale;
-				targetRadius = sphere.radius * Mathf.Max(Mathf.Abs(ts.x), Mathf.Max(Mathf.Abs(ts.y), Mathf.Abs(ts.z)));
-				centre += sphere.center;
-			}
-			if (Vector3.Distance(pos, centre) < r + targetRadius)
+			if (Vector3.Distance(pos, target.transform.position) < r + target.GetComponent<SphereCollider>().radius)
 				m.AddPoint();
 		}
 	}
@@ -143,25 +85,24 @@ public class Ball : MonoBehaviour
 	{
 		if (this.vel.y < 0)
 		{
-			this.vel.y = -this.vel.y * this.bounce;
-			if (this.vel.y < MinBounce)
+			this.vel.y = -this.vel.y * Bounce;
+			if (this.vel.y < 1)
 				this.vel.y = 0;
 		}
-		this.vel.x /= 1 + this.friction * dt;
+		this.vel.x /= 1 + 0.8f * dt;
 	}
 
-	//! The crossbar (from the goal line to the goal's depth at height 5*scale) and the wall behind the goal of one side (-1 left, 1 right).
+	//! The crossbar (from the goal line to the goal's depth) and the wall behind the goal of one side (0 left, 1 right).
 	//! True when the ball lies on the crossbar.
-	protected virtual bool CollideGoal(ref Vector3 pos, float r, float side, float scale, float dt)
+	protected virtual bool CollideGoal(ref Vector3 pos, float r, int side, float dt)
 	{
+		float sign = side == 0 ? -1 : 1;
+		float height = BarHeight * this.goals[side].scale;
+		float depth = 4 * Mathf.Min(this.goals[side].scale, 2);
+		float x = pos.x * sign; // distance along this side
 		bool onBar = false;
-		float height = BarHeight * scale;
-		float depth = GoalDepth * Mathf.Min(scale, 2);
-		float x = pos.x * side; // distance along this side
-		float vx = this.vel.x * side;
 
-		// crossbar
-		if (x >= GoalLine && x <= GoalLine + depth && pos.y - r < height + BarHalfThickness && pos.y + r > height - BarHalfThickness)
+		if (x >= GoalLine && x <= GoalLine + depth && Mathf.Abs(pos.y - height) < r + BarHalfThickness)
 		{
 			if (pos.y >= height)
 			{
@@ -173,50 +114,17 @@ public class Ball : MonoBehaviour
 			{
 				pos.y = height - BarHalfThickness - r;
 				if (this.vel.y > 0)
-					this.vel.y = -this.vel.y * this.bounce;
+					this.vel.y = -this.vel.y * Bounce;
 			}
 		}
 
 		// back of the goal (the net takes most of the speed) / end of the field above it
 		if (x + r > GoalLine + depth)
 		{
-			x = GoalLine + depth - r;
-			if (vx > 0)
-				vx = -vx * (pos.y < height ? NetBounce : this.bounce);
-			pos.x = x * side;
-			this.vel.x = vx * side;
+			pos.x = (GoalLine + depth - r) * sign;
+			if (this.vel.x * sign > 0)
+				this.vel.x *= -(pos.y < height ? 0.2f : Bounce);
 		}
 		return onBar;
-	}
-
-	protected virtual float GetScale(Goal goal)
-	{
-		if (goal == null)
-			return 1;
-		return goal.scale;
-	}
-
-	//! Finds the two goals (tag "latte") and which of them is on the left.
-	protected virtual void FindGoals()
-	{
-		if (this.leftGoal != null && this.rightGoal != null)
-			return;
-		GameObject[] goals = GameObject.FindGameObjectsWithTag("latte");
-		foreach (GameObject g in goals)
-		{
-			Goal goal = g.GetComponent<Goal>();
-			if (goal == null)
-				continue;
-			if (g.transform.position.x < 0)
-			{
-				this.leftGoal = g;
-				this.leftGoalScript = goal;
-			}
-			else
-			{
-				this.rightGoal = g;
-				this.rightGoalScript = goal;
-			}
-		}
 	}
 }

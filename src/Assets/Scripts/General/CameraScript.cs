@@ -5,29 +5,15 @@ using UnityEngine;
 [System.Serializable]
 public class CameraScript : MonoBehaviour
 {
-	public GameObject target; //!< What the camera looks at (a player, the avatar).
+	public GameObject target;
 	public float offset; //!< Moves the Follow view nearer (> 0) or farther (< 0).
 	public float startRotation; //!< 1 - cameraRotation / 2: the smaller, the more the match view looks down.
 	public AudioClip[] sounds; //!< 0 whistle (kickoff), 1 goal, 2 out.
-
-	private const float GameHeight = 5; //!< Height of the match view.
-	private const float PitchScale = 60; //!< Degrees of pitch per unit of (1 - startRotation).
-	private const float FollowDistance = 8; //!< Distance of the close-up in front of the target.
-	private const float FollowHeight = 1; //!< Height of the close-up above the target.
-	private const float RotateSpeed = 10; //!< Degrees per (real) second around the target.
 
 	private CameraMode mode;
 	private Vector3 startPosition;
 	private Quaternion startRotationQ;
 	private float rotateAngle;
-
-	public CameraScript()
-	{
-		this.offset = 0;
-		this.startRotation = 0.925f;
-		this.mode = CameraMode.Normal;
-		this.startRotationQ = Quaternion.identity;
-	}
 
 	public virtual void Awake()
 	{
@@ -38,6 +24,7 @@ public class CameraScript : MonoBehaviour
 	public virtual void SetMode(CameraMode newMode)
 	{
 		this.mode = newMode;
+		this.rotateAngle = 0;
 		if (newMode == CameraMode.Normal)
 		{
 			Vector3 pos = this.startPosition;
@@ -45,77 +32,37 @@ public class CameraScript : MonoBehaviour
 			this.transform.position = pos;
 			this.transform.rotation = this.startRotationQ;
 		}
-		else
-		{
-			if (newMode == CameraMode.Rotate)
-				this.rotateAngle = 0;
-			this.Apply(0);
-		}
 	}
 
 	public virtual void LateUpdate()
 	{
-		float realDelta = Time.timeScale > 0 ? Time.deltaTime / Time.timeScale : 0;
-		this.Apply(realDelta);
-	}
-
-	//! Places the camera for the current mode; dt turns the Rotate view.
-	protected virtual void Apply(float dt)
-	{
-		if (this.mode == CameraMode.Normal || this.target == null)
+		if (this.mode == CameraMode.Normal)
 			return;
 		Vector3 t = this.target.transform.position;
+		float distance = GameSettings.settings.cameraDistance;
 		float roll = this.transform.eulerAngles.z; // the split screen rolls the cameras
-		Vector3 start = this.startRotationQ.eulerAngles;
-		Vector3 pos;
-		switch (this.mode)
+		if (this.mode == CameraMode.Game)
 		{
-			case CameraMode.Game:
-				pos = new Vector3(t.x, GameHeight, this.GetDistance());
-				this.transform.position = pos;
-				this.transform.rotation = Quaternion.Euler(start.x + (1 - this.startRotation) * PitchScale, start.y, roll);
-				break;
-			case CameraMode.Follow:
-				pos = new Vector3(t.x, t.y + FollowHeight, t.z - FollowDistance + this.offset);
-				this.transform.position = pos;
-				this.LookAt(t, roll);
-				break;
-			case CameraMode.Rotate:
-				this.rotateAngle += RotateSpeed * dt;
-				float radius = Mathf.Max(5, -this.GetDistance());
-				float a = this.rotateAngle * Mathf.Deg2Rad;
-				pos = new Vector3(t.x + Mathf.Sin(a) * radius, GameHeight, t.z - Mathf.Cos(a) * radius);
-				this.transform.position = pos;
-				this.LookAt(t, roll);
-				break;
-		}
-	}
-
-	protected virtual void LookAt(Vector3 point, float roll)
-	{
-		Vector3 dir = point - this.transform.position;
-		if (dir.sqrMagnitude < 0.0001f)
+			Vector3 start = this.startRotationQ.eulerAngles;
+			this.transform.position = new Vector3(t.x, 5, distance);
+			this.transform.rotation = Quaternion.Euler(start.x + (1 - this.startRotation) * 60, start.y, roll);
 			return;
-		this.transform.rotation = Quaternion.LookRotation(dir) * Quaternion.Euler(0, 0, roll);
-	}
-
-	//! The match distance (z of the camera) from the settings.
-	protected virtual float GetDistance()
-	{
-		if (GameSettings.settings == null)
-			return -11;
-		return GameSettings.settings.cameraDistance;
+		}
+		if (this.mode == CameraMode.Follow)
+			this.transform.position = new Vector3(t.x, t.y + 1, t.z - 8 + this.offset);
+		else
+		{
+			this.rotateAngle += 10 * Mathf.Deg2Rad * Time.deltaTime / Time.timeScale; // 10 degrees per real second
+			this.transform.position = new Vector3(t.x - Mathf.Sin(this.rotateAngle) * distance, 5, t.z + Mathf.Cos(this.rotateAngle) * distance);
+		}
+		this.transform.rotation = Quaternion.LookRotation(t - this.transform.position) * Quaternion.Euler(0, 0, roll);
 	}
 
 	public virtual void PlaySound(int i)
 	{
-		if (GameSettings.settings == null || GameSettings.settings.volume != 1)
+		if (GameSettings.settings.volume != 1)
 			return;
-		AudioSource source = this.GetComponent<AudioSource>();
-		if (source == null || this.sounds == null || i < 0 || i >= this.sounds.Length)
-			return;
-		source.clip = this.sounds[i];
-		source.volume = 1;
-		source.Play();
+		this.GetComponent<AudioSource>().clip = this.sounds[i];
+		this.GetComponent<AudioSource>().Play();
 	}
 }

@@ -11,26 +11,9 @@ public class CrowdManager : MonoBehaviour
 
 	public GameObject spectatorPrefab;
 
-	private const int SpectatorsPerStand = 8;
-	private const float FirstX = 6; //!< |x| of the spectator nearest the middle.
-	private const float Spacing = 4; //!< Distance between two spectators.
-	private const float StandHeight = 1; //!< y of a standing spectator.
-	private const float StandZ = 10; //!< The stands are behind the field.
-	private const float JumpHeight = 0.8f;
-	private const float JumpSpeed = 12; //!< Radians per second of the jump cycle.
-
-	private string[] standTrikots;
-	private List<GameObject>[] spectators;
-	private float[] animTime; //!< Seconds left to jump; -1 until deleted; 0 still.
-	private float[] animClock;
-
-	public CrowdManager()
-	{
-		this.standTrikots = new string[2];
-		this.spectators = new List<GameObject>[] { new List<GameObject>(), new List<GameObject>() };
-		this.animTime = new float[2];
-		this.animClock = new float[2];
-	}
+	private string[] standTrikots = new string[2];
+	private List<GameObject> spectators = new List<GameObject>(); //!< 8 a stand, stand 0 first.
+	private float[] jumpUntil = new float[2]; //!< Real time until which a stand jumps.
 
 	public virtual void Awake()
 	{
@@ -39,98 +22,44 @@ public class CrowdManager : MonoBehaviour
 
 	public virtual void SetStandNation(int stand, string trikot)
 	{
-		if (stand < 0 || stand > 1)
-			return;
 		this.standTrikots[stand] = trikot;
 	}
 
 	public virtual void CreateSpectators()
 	{
 		this.DeleteSpectators();
-		if (this.spectatorPrefab == null)
-			return;
-		for (int stand = 0; stand < 2; stand++)
+		for (int i = 0; i < 16; i++)
 		{
-			Material mat = null;
-			if (this.standTrikots[stand] != null)
-				mat = Resources.Load("Trikots/" + this.standTrikots[stand], typeof(Material)) as Material;
-			float side = stand == 0 ? -1 : 1;
-			for (int i = 0; i < SpectatorsPerStand; i++)
-			{
-				Vector3 pos = new Vector3(side * (FirstX + i * Spacing), StandHeight, StandZ);
-				GameObject spectator = Instantiate(this.spectatorPrefab, pos, Quaternion.identity) as GameObject;
-				if (mat != null)
-				{
-					Renderer rend = this.GetRenderer(spectator);
-					if (rend != null)
-						rend.material = mat;
-				}
-				this.spectators[stand].Add(spectator);
-			}
+			int stand = i / 8;
+			GameObject spectator = Instantiate(this.spectatorPrefab, new Vector3((stand * 2 - 1) * (6 + i % 8 * 4), 1, 10), Quaternion.identity) as GameObject;
+			spectator.GetComponent<Renderer>().material = Resources.Load("Trikots/" + this.standTrikots[stand], typeof(Material)) as Material;
+			this.spectators.Add(spectator);
 		}
 	}
 
 	public virtual void DeleteSpectators()
 	{
-		for (int stand = 0; stand < 2; stand++)
-		{
-			foreach (GameObject spectator in this.spectators[stand])
-				Destroy(spectator);
-			this.spectators[stand].Clear();
-			this.animTime[stand] = 0;
-			this.animClock[stand] = 0;
-		}
+		foreach (GameObject spectator in this.spectators)
+			Destroy(spectator);
+		this.spectators.Clear();
+		this.jumpUntil[0] = 0;
+		this.jumpUntil[1] = 0;
 	}
 
 	//! The spectators of that stand jump for seconds (real time); -1: until they are deleted.
 	public virtual void AnimateStand(int stand, float seconds)
 	{
-		if (stand < 0 || stand > 1)
-			return;
-		this.animTime[stand] = seconds;
-		this.animClock[stand] = 0;
+		this.jumpUntil[stand] = seconds < 0 ? float.MaxValue : Time.realtimeSinceStartup + seconds;
 	}
 
 	public virtual void Update()
 	{
-		float dt = Time.timeScale > 0 ? Time.deltaTime / Time.timeScale : 0;
-		for (int stand = 0; stand < 2; stand++)
+		float now = Time.realtimeSinceStartup;
+		for (int i = 0; i < this.spectators.Count; i++)
 		{
-			if (this.animTime[stand] == 0)
-				continue;
-			bool jumping = true;
-			if (this.animTime[stand] > 0)
-			{
-				this.animTime[stand] -= dt;
-				if (this.animTime[stand] <= 0)
-				{
-					this.animTime[stand] = 0;
-					jumping = false;
-				}
-			}
-			this.animClock[stand] += dt;
-			for (int i = 0; i < this.spectators[stand].Count; i++)
-			{
-				GameObject spectator = this.spectators[stand][i];
-				if (spectator == null)
-					continue;
-				Vector3 pos = spectator.transform.position;
-				pos.y = StandHeight;
-				if (jumping)
-					pos.y += JumpHeight * Mathf.Abs(Mathf.Sin(this.animClock[stand] * JumpSpeed + i));
-				spectator.transform.position = pos;
-			}
+			Vector3 pos = this.spectators[i].transform.position;
+			pos.y = now < this.jumpUntil[i / 8] ? 1 + 0.8f * Mathf.Abs(Mathf.Sin(now * 12 + i)) : 1;
+			this.spectators[i].transform.position = pos;
 		}
-	}
-
-	protected virtual Renderer GetRenderer(GameObject obj)
-	{
-		Renderer rend = obj.GetComponent<Renderer>();
-		if (rend != null)
-			return rend;
-		Component[] rends = obj.GetComponentsInChildren(typeof(Renderer));
-		if (rends.Length > 0)
-			return rends[0] as Renderer;
-		return null;
 	}
 }

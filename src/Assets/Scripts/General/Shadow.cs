@@ -6,14 +6,10 @@ public class Shadow : MonoBehaviour
 {
 	public GameObject objectToFollow;
 
-	private const float GroundHeight = 0.01f;
-
 	public virtual void LateUpdate()
 	{
-		if (this.objectToFollow == null)
-			return;
 		Vector3 pos = this.objectToFollow.transform.position;
-		pos.y = GroundHeight;
+		pos.y = 0.01f;
 		this.transform.position = pos;
 	}
 }

@@ -5,9 +5,4 @@ using UnityEngine;
 public class Spawn : MonoBehaviour
 {
 	public int id; //!< 0 kickoff ball, 1/2 kickoff players, 3..8 goal kick, 9 menu ball, 10/11 goal places, 12..14 end places.
-
-	public Spawn()
-	{
-		this.id = 0;
-	}
 }

@@ -4,9 +4,7 @@ using UnityEngine;
 [System.Serializable]
 public class StunEffect : MonoBehaviour
 {
-	public Transform target; //!< The player.
-
-	private const float HeadHeight = 2;
+	public Transform target;
 
 	public virtual void Awake()
 	{
@@ -15,30 +13,16 @@ public class StunEffect : MonoBehaviour
 
 	public virtual void Enable()
 	{
-		this.SetVisible(true);
-		this.Follow();
+		this.GetComponent<Renderer>().enabled = true;
 	}
 
 	public virtual void Disable()
 	{
-		this.SetVisible(false);
+		this.GetComponent<Renderer>().enabled = false;
 	}
 
 	public virtual void LateUpdate()
 	{
-		this.Follow();
-	}
-
-	protected virtual void Follow()
-	{
-		if (this.target == null)
-			return;
-		this.transform.position = this.target.position + Vector3.up * HeadHeight;
-	}
-
-	protected virtual void SetVisible(bool visible)
-	{
-		foreach (Component c in this.GetComponentsInChildren(typeof(Renderer)))
-			(c as Renderer).enabled = visible;
+		this.transform.position = this.target.position + Vector3.up * 2;
 	}
 }
