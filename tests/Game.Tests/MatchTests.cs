@@ -10,8 +10,14 @@ public class MatchTests : GameTest
 	public void MatchAgainstTheComputerFromKickoffToGoalToEndScreenAndRanking()
 	{
 		StartAtMenu();
-		StartGame("vs Computer");
+		Run("click #1", "frames 2");
+		Assert.Contains("Label Computer strength: Very easy", Shown());
+		Run("touch 0.22 0.15", "move 0.5 0.15", "release");
+		Assert.Contains("Label Computer strength: Medium", Shown());
+		Run("click vs Computer");
 		Assert.IsType<Gamemanager>(Manager);
+		Assert.Equal(3, GameSettings.settings.kiStrength);
+		Assert.Equal(GameSettings.settings.aiValues[2], Manager.kiStrength);
 		Assert.Equal(GameState.Kickoff, Manager.GetState());
 		RunUntil(GameState.Playing);
 		Shoot(44, 2, 20, 0);
@@ -26,7 +32,7 @@ public class MatchTests : GameTest
 		shown = Shown();
 		Assert.Contains("Label Tester wins", shown);
 		Assert.Contains("Button New game", shown);
-		Assert.Contains("1;Tester;2;0", ServerFile());
+		Assert.Contains("1;Tester;6;0", ServerFile());
 		Run("click Statistics", "frames 3");
 		Assert.Contains("Label Tester", Shown());
 	}

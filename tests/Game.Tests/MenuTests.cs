@@ -38,6 +38,9 @@ public class MenuTests : GameTest
 		Run("click #3", "frames 2");
 		string options = Shown();
 		Assert.Contains("Label Version 1.0", options);
+		Run("click Credits", "frames 2");
+		Assert.Contains("Box Credits", Shown());
+		Run("click Back", "frames 2");
 		Run("type Taken", "click OK", "frames 5");
 		Assert.Contains("The name 'Taken' is already taken.", Shown());
 		Run("click OK", "click #6", "frames 2");
