@@ -37,13 +37,13 @@ public class ModeTests : GameTest
 	}
 
 	[Fact]
-	public void EscapeEndsTheTutorial()
+	public void EscapeOnTheFirstPageEndsTheTutorial()
 	{
 		Start();
-		Run("click OK", "key escape", "frames 2");
+		Run("key escape", "frames 2");
 		Assert.Null(Manager);
 		Assert.Contains("Box Enter your player name", Shown());
-		Engine.errors.Clear();
+		Assert.False(GameSettings.settings.firstStart);
 	}
 
 	[Fact]

@@ -95,7 +95,7 @@ public class TutorialManager : ManagerBaseClass {
 		GameSettings.settings.firstStart = false;
 		GameSettings.SaveXML();
 		
-		LeaveGame();
+		if (stage == 0) DestroyManager(); else LeaveGame();
 	}
 
 	// Delete players.
