@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Collections;
-using System.Globalization;
 
 //! The game's start: loads settings, texts and the saved game, checks the server and leads through the menus.
 [System.Serializable]
@@ -166,7 +165,7 @@ public class MainMenu : MonoBehaviour {
 			scores[i] = int.Parse(parts[0]);
 			scoresKI[i] = int.Parse(parts[1]);
 			strengths[i] = int.Parse(parts[2]);
-			times[i] = float.Parse(parts[3], CultureInfo.InvariantCulture);
+			times[i] = int.Parse(parts[3]);
 			speeds[i] = int.Parse(parts[4]);
 		}
 		yield return StartCoroutine(PHPStuff.AddMultipleAIGamesOnServer(scores, scoresKI, strengths, times, speeds));
