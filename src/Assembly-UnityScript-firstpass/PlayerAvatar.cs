@@ -163,6 +163,7 @@ public class PlayerAvatar : MonoBehaviour
         Resources.UnloadAsset(hairMaterial);
         d.hairMatName = newMat;
         hairMaterial = (Material) Resources.Load("Hair/" + d.hairMatName, typeof(Material));
+        hairMaterial.mainTexture = (Texture) Resources.Load("Hair/" + d.hairMatName, typeof(Texture));
         head.Find("hair").GetComponent<Renderer>().material = hairMaterial;
     }
 

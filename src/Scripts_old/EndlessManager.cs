@@ -142,7 +142,7 @@ public class EndlessManager : ManagerBaseClass
 			Destroy(konfetties);
 		
 		Time.timeScale = 0.4f;
-		Time.fixedDeltaTime *= Time.timeScale;
+		Time.fixedDeltaTime = 0.02f * Time.timeScale;
 		kiStrength = GameSettings.settings.aiValues[0];
 		
 		isNewHighscore = false;
@@ -154,6 +154,7 @@ public class EndlessManager : ManagerBaseClass
 		{
 			rankingPointsDSP = SaveGame.save.scores[0];
 			rankingPoints = rankingPointsDSP;
+			loadedGame = false;
 		}
 		rankingPointsDSPToAdd = 0;
 		timefactor = 0.6f;

@@ -40,13 +40,13 @@ public abstract class GameTest : IDisposable
 		Assert.Contains("Label Play", Shown());
 	}
 
-	//! From the mode menu: Play, swipe the game carousel to the left as often as asked, a short tap, then the game's button.
+	//! From the mode menu: Play, swipe the game carousel to the left as often as asked, a tap, then the game's button.
 	protected void StartGame(string name, int swipes = 0)
 	{
 		Run("click #1", "frames 2");
 		for (int i = 0; i < swipes; i++)
 			Run("touch 0.7 0.5", "move 0.4 0.5", "release", "frames 30");
-		Run("touch 0.5 0.3", "move 0.5 0.31", "release", "click " + name, "frames 2");
+		Run("touch 0.5 0.3", "release", "click " + name, "frames 2");
 	}
 
 	protected static ManagerBaseClass Manager { get { return ManagerBaseClass.manager; } }

@@ -38,6 +38,9 @@ public class MenuTests : GameTest
 		Run("click #3", "frames 2");
 		string options = Shown();
 		Assert.Contains("Label Version 1.0", options);
+		// A small scroll in the list, then a tap outside it: the list stays where it is.
+		Run("touch 0.5 0.5", "move 0.5 0.52", "release", "touch 0.5 0.95", "release", "frames 30");
+		Assert.Contains("Scrollbar 9.6", Shown());
 		Run("click Credits", "frames 2");
 		Assert.Contains("Box Credits", Shown());
 		Run("click Back", "frames 2");
@@ -97,13 +100,15 @@ public class MenuTests : GameTest
 		StartAtMenu();
 		Run("click #2", "frames 2");
 		Assert.Contains("(ad banner shown)", Shown());
-		Run("click #1", "frames 2", "click #7", "click #11", "frames 2");
+		// A tap below the last row of shirts picks the one above it.
+		Run("click #1", "frames 2", "click #7", "click #9", "touch 0.35 0.3", "release", "click OK", "click #11", "frames 2");
 		Assert.Contains("Box Pick the skin colour", Shown());
 		Run("click OK", "click Save", "type Hero", "click Save", "frames 2");
 		Assert.Contains("Avatar saved:", Shown());
 		Run("click OK");
 		PlayerData hero = PlayerData.LoadXML("Hero");
 		Assert.Equal("hair2male", hero.hairName);
+		Assert.Equal("sweden", hero.trikotName);
 		Run("key escape", "frames 2", "click #2", "frames 2", "click Hero", "click Select", "frames 2");
 		Assert.Contains("Box Edit avatar", Shown());
 		Run("click #7", "key escape", "frames 2");

@@ -100,6 +100,26 @@ public class ModeTests : GameTest
 		Assert.Contains("1;Tester;0;1", File.ReadAllText(Path.Combine(data, "server.txt")));
 		Run("click Play again");
 		Assert.Equal(GameState.Kickoff, Manager.GetState());
+		Assert.Equal(0.008f, Time.fixedDeltaTime, 4);
+	}
+
+	[Fact]
+	public void ResumedEndlessGameKeepsItsPointsUntilPlayAgain()
+	{
+		StartAtMenu();
+		StartGame("Endless", 2);
+		RunUntil(GameState.Playing);
+		Shoot(45, 10, 0, 0, 1);
+		Shoot(-40, 4, -40, 0);
+		Start();
+		Run("click Yes", "frames 2");
+		Assert.IsType<EndlessManager>(Manager);
+		Assert.Contains("Label 1\n", Shown());
+		RunUntil(GameState.Playing);
+		Shoot(-40, 4, -40, 0);
+		RunUntil(GameState.End);
+		Run("wait 3", "click Play again", "frames 2");
+		Assert.Contains("Label 0\n", Shown());
 	}
 
 	[Fact]

@@ -207,7 +207,7 @@ public class AvatarCreator : MonoBehaviour
 		}
 				
 		Destroy(avatarLoader);
-		SetState (CreatorState.Edit);		
+		SetState (playerData == null ? CreatorState.Menu : CreatorState.Edit);		
 	}
 	
 	public virtual void CreateNewAvatar()

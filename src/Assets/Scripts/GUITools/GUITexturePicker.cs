@@ -71,7 +71,7 @@ public class GUITexturePicker : MonoBehaviour
 		this.oldSelection = index;
 	}
 
-	public virtual void FixedUpdate()
+	public virtual void Update()
 	{
 		GUITexturePicker self_ = this;
 		if (!this.isActive)
@@ -101,8 +101,8 @@ public class GUITexturePicker : MonoBehaviour
 		if (!this.checkRect.Contains(this.input))
 			return;
 		int x = (int)Mathf.Clamp((this.input.x - 0.01f * Screen.width) / ((this.texRectWidth + 0.02f) * Screen.width), 0, 1);
-		int y = (int)Mathf.Clamp((this.input.y - 0.02f * Screen.height + this.list.GetPos()) / ((this.texRectHeight + 0.02f) * Screen.height), 0, this.textures.Length / 2);
-		this.selection = 2 * y + x;
+		int y = (int)Mathf.Clamp((this.input.y - 0.02f * Screen.height + this.list.GetPos()) / ((this.texRectHeight + 0.02f) * Screen.height), 0, (this.textures.Length - 1) / 2);
+		this.selection = Mathf.Min(2 * y + x, this.textures.Length - 1);
 		this.onChangeTexture.Call(new object[] { this.selection });
 	}
 

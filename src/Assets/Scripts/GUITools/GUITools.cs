@@ -100,7 +100,7 @@ public class GUITools : MonoBehaviour
 	public static Rect LerpRect(Rect r1, Rect r2, float t)
 	{
 		float oneMinusT = 1 - t;
-		return new Rect(r1.xMin * oneMinusT + r2.xMin * t, r1.yMin * oneMinusT + r2.yMin * t, r1.xMax * oneMinusT + r2.xMax * t, r1.yMax * oneMinusT + r2.yMax * t);
+		return new Rect(r1.xMin * oneMinusT + r2.xMin * t, r1.yMin * oneMinusT + r2.yMin * t, r1.width * oneMinusT + r2.width * t, r1.height * oneMinusT + r2.height * t);
 	}
 
 	public static float GetJumpline(bool rotated)

@@ -63,9 +63,7 @@ public class GUIButtons : MonoBehaviour {
 		GUI.skin.label.fontSize = Screen.width/33;
 		GUI.skin.label.alignment = TextAnchor.MiddleCenter;
 		for(int i = 0; i < this.items.Length; i++){
-			if( ! this.items[i].disabled){
-				this.DrawItem(i);
-			}
+			this.DrawItem(i);
 		}
 	}
 }

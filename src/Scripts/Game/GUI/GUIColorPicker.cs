@@ -83,7 +83,7 @@ public class GUIColorPicker : MonoBehaviour {
 		this.isActive = false;
 	}
 
-	public virtual void FixedUpdate(){
+	public virtual void Update(){
 		if( ! this.isActive){
 			return;
 		}

@@ -46,6 +46,7 @@ public class GUIKarousell : MonoBehaviour {
 			TouchPhase phase = touch.phase;
 			if(phase == TouchPhase.Began){
 				this.isMoving = true;
+				this.moved = this.acceleration != 0;
 			} else if(phase == TouchPhase.Moved){
 				if(!( touch.deltaPosition.x >= -this.threshold) && this.selectedItem < this.items.Length-1){
 					this.acceleration = this.speed;

@@ -69,7 +69,7 @@ public class GUIScrollList : MonoBehaviour {
 	public virtual void Update(){
 	}
 
-	public virtual void FixedUpdate(){
+	public virtual void LateUpdate(){
 		if( ! this.isActive){
 			return;
 		}
@@ -105,7 +105,7 @@ public class GUIScrollList : MonoBehaviour {
 					} else if(phase == TouchPhase.Ended){
 						this.releaseTime = Time.time;
 						this.tmp = Mathf.Abs(pos.y-this.startPosition.y);
-						if(Mathf.Abs(touch.deltaPosition.y) > this.scrollThreshold || ! ( this.tmp <= Screen.height*0.1f)){
+						if(this.startedInList && (Mathf.Abs(touch.deltaPosition.y) > this.scrollThreshold || ! ( this.tmp <= Screen.height*0.1f))){
 							this.acceleration = this.lastDelta.y/touch.deltaTime;
 						} 
 						this.moved = this.acceleration != 0;
