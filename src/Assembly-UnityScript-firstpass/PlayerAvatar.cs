@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Xml.Serialization;
-using Boo.Lang.Runtime;
 using System.Runtime.CompilerServices;
 
 using Object = UnityEngine.Object;

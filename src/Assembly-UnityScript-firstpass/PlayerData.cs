@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml;
 using UnityEngine;
 using System.Xml.Serialization;
-using Boo.Lang.Runtime;
 using System.Runtime.CompilerServices;
 using Path = System.IO.Path;
 using Directory = System.IO.Directory;
@@ -63,7 +62,7 @@ public class PlayerData
         ns.Add("littleFootball", "littleFootball");
         Directory.CreateDirectory(path);
         Stream stream = new FileStream(path + name + ".xml", FileMode.Create);
-        if (!RuntimeServices.EqualityOperator(stream, null))
+        if (stream != null)
         {
             serializer.Serialize(stream, this, ns);
             stream.Close();

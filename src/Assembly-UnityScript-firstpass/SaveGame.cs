@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using Boo.Lang.Runtime;
 using System.Runtime.CompilerServices;
 using Object = UnityEngine.Object;
 using Path = System.IO.Path;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -366,7 +365,7 @@ public class ManagerBaseClass : MonoBehaviour
 		GUI.skin.toggle.fontSize = Screen.width / 33;
 		if (fontSizes[0] == 0f || fontSizes[1] == 0f)
 		{
-			GUI.skin.font.RequestCharactersInTexture(RuntimeServices.op_Addition(playerNames[0], playerNames[1]), Screen.width / 40);
+			GUI.skin.font.RequestCharactersInTexture(playerNames[0] + playerNames[1], Screen.width / 40);
 			fontSizes[0] = GUITools.GetFontsize(playerNames[0], 0.11f, Screen.width / 40, Screen.width);
 			fontSizes[1] = GUITools.GetFontsize(playerNames[1], 0.11f, Screen.width / 40, Screen.width);
 		}
@@ -374,10 +373,10 @@ public class ManagerBaseClass : MonoBehaviour
 
 	protected virtual string CreateSaveGame()
 	{
-		string text = RuntimeServices.op_Addition((object)managerType, ";");
-		text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text, (object)scores[0]), ";"), (object)scores[1]), ";");
-		text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text, Utils.VectorToStr(ball.transform.position)), ";"), Utils.VectorToStr(ballScript.vel)), ";");
-		text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text, playerScript[0].StateToStr()), ";"), playerScript[1].StateToStr()), ";");
+		string text = managerType + ";";
+		text += scores[0] + ";" + scores[1] + ";";
+		text += Utils.VectorToStr(ball.transform.position) + ";" + Utils.VectorToStr(ballScript.vel) + ";";
+		text += playerScript[0].StateToStr() + ";" + playerScript[1].StateToStr() + ";";
 		return text;
 	}
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Boo.Lang;
-using Boo.Lang.Runtime;
 
 [System.Serializable]
 public class GUITools : MonoBehaviour
@@ -118,7 +117,7 @@ public class GUITools : MonoBehaviour
 	public virtual int AddGUIFunction(ICallable f)
 	{
 		int index = 0;
-		for (; index < this.maxGUIFunctions && !RuntimeServices.EqualityOperator(this.guiFunctions[index], null); index++)
+		for (; index < this.maxGUIFunctions && this.guiFunctions[index] != null; index++)
 		{
 		}
 		int returnValue;
@@ -138,7 +137,7 @@ public class GUITools : MonoBehaviour
 	{
 		if (id < 0 || id >= this.maxGUIFunctions)
 			return;
-		if (RuntimeServices.EqualityOperator(this.guiFunctions[id], null))
+		if (this.guiFunctions[id] == null)
 			return;
 		this.guiFunctions[id] = null;
 	}
@@ -148,7 +147,7 @@ public class GUITools : MonoBehaviour
 		if (ModalDialog.IsDialogActive())
 			return;
 		for (int i = 0; i < this.maxGUIFunctions; i++)
-			if (!RuntimeServices.EqualityOperator(this.guiFunctions[i], null))
+			if (this.guiFunctions[i] != null)
 			this.guiFunctions[i].Call(new object[0]);
 	}
 

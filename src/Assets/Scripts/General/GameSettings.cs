@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Xml.Serialization;
-using Boo.Lang.Runtime;
 
 [System.Serializable]
 [XmlRootAttribute("GameSettings")]
@@ -85,7 +84,7 @@ public class GameSettings
 	public static void LoadXML()
 	{
 		settings = FileFunctions.DeserializeXML(FileFunctions.ReadFile(settingsPath, true), typeof(GameSettings)) as GameSettings;
-		if (RuntimeServices.EqualityOperator(settings.avatarNames, null))
+		if (settings.avatarNames == null)
 			settings.avatarNames = new string[2];
 		if (settings.avatarNames[0]==null)
 			settings.avatarNames[0] = "Germany";
@@ -100,7 +99,7 @@ public class GameSettings
 			settings.localization = "Deutsch";
 		if (settings.goalDiff < 1)
 			settings.goalDiff = 1;
-		if (RuntimeServices.EqualityOperator(settings.avatarNamesMulti, null))
+		if (settings.avatarNamesMulti == null)
 		{
 			settings.avatarNamesMulti = new string[2];
 			settings.avatarNamesMulti[0] = "Germany";
