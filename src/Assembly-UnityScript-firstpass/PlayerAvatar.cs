@@ -203,7 +203,7 @@ public class PlayerAvatar : MonoBehaviour
         transform.Find("Arms").GetComponent<Renderer>().material.color = c;
         transform.Find("LegLeft").GetComponent<Renderer>().material.color = c;
         transform.Find("LegRight").GetComponent<Renderer>().material.color = c;
-        (head as Transform).GetComponent<Renderer>().material.color = c;
+        head.GetComponent<Renderer>().material.color = c;
     }
 
     public virtual Texture GetFlag()

@@ -42,7 +42,7 @@ public class PlayerData
         PlayerData ap = null;
         XmlSerializer serializer = new XmlSerializer(typeof(PlayerData));
         string path = "PlayerData/" + filename;
-        TextAsset textA = (TextAsset) (Resources.Load(path, typeof(TextAsset)) as TextAsset);
+        TextAsset textA = Resources.Load(path, typeof(TextAsset)) as TextAsset;
         StringReader stream = new StringReader(textA.text);
         XmlTextReader reader = new XmlTextReader(stream);
         reader.XmlResolver = null;

@@ -219,7 +219,7 @@ public class TwoPlayerManager : ManagerBaseClass{
 				if (winner != 2) cameraScript[0].target = players[winner];
 				int other2 = GetOther(winner);
 				RespawnPlayers(13,11,9);
-				if (winner != 2) konfetties = (GameObject) Instantiate(konfettiePrefab, players[winner].transform.position+new Vector3(0,10 -(GameSettings.settings.cameraDistance + 11)*0.3f,0),Quaternion.identity);
+				if (winner != 2) konfetties = Instantiate(konfettiePrefab, players[winner].transform.position+new Vector3(0,10 -(GameSettings.settings.cameraDistance + 11)*0.3f,0),Quaternion.identity);
 				if (winner < 2){
 					playerScript[winner].avatarScript.SetAnimation(AvatarAni.Win);
 					playerScript[other2].avatarScript.SetAnimation(AvatarAni.Loose);

@@ -28,7 +28,7 @@ public class EndlessManager : ManagerBaseClass
 		base.Awake();
 		state = GameState.Menu;
 		managerType = 2;
- 		virtualGoal = (GameObject)Instantiate(virtualGoalPrefab, new Vector3(45, 10, 0), Quaternion.identity);
+ 		virtualGoal = Instantiate(virtualGoalPrefab, new Vector3(45, 10, 0), Quaternion.identity);
  	}
  	
  	public override void AddPoint()
@@ -114,7 +114,7 @@ public class EndlessManager : ManagerBaseClass
 	{
 		base.StartGame();
 		
-		playerParticles = (GameObject)Instantiate(playerParticlesPrefab, Vector3.zero, Quaternion.identity);
+		playerParticles = Instantiate(playerParticlesPrefab, Vector3.zero, Quaternion.identity);
 		
 		loadedGame = false;
 		if(SaveGame.loadedSaveGame)
@@ -233,7 +233,7 @@ public class EndlessManager : ManagerBaseClass
 				{
 					playerScript[0].avatarScript.SetAnimation(AvatarAni.Win);
 					CrowdManager.manager.AnimateStand(0, -1);
-					konfetties = (GameObject)Instantiate(konfettiePrefab, players[0].transform.position + new Vector3(0, 10 - (GameSettings.settings.cameraDistance+11) * 0.3f, 0), Quaternion.identity);
+					konfetties = Instantiate(konfettiePrefab, players[0].transform.position + new Vector3(0, 10 - (GameSettings.settings.cameraDistance+11) * 0.3f, 0), Quaternion.identity);
 				}
 				else playerScript[0].avatarScript.SetAnimation(AvatarAni.Loose);
 				playerScript[1].avatarScript.SetAnimation(AvatarAni.Loose);
@@ -254,7 +254,7 @@ public class EndlessManager : ManagerBaseClass
 			float curve = Mathf.Sin(((rankingPointsDSPAniTime / 0.15f) * Mathf.PI));
 			GUI.skin.label.fontSize = (int)(Screen.width / (40 - curve * 10));
 			GUI.Label(GUITools.ingameRects[19], string.Empty + rankingPointsDSP);
-			GUI.skin.label.fontSize = (int)(Screen.width / 40);
+			GUI.skin.label.fontSize = Screen.width / 40;
 
 			if(state == GameState.Goal)
 				GUI.DrawTexture(GUITools.GetRect(0.3f, 0.2f + Mathf.Sin(time*20)/80, 0.4f, 0.3f), GUITools.GetInstance().textures[16], ScaleMode.StretchToFill, true, 1);
@@ -268,7 +268,7 @@ public class EndlessManager : ManagerBaseClass
 		}
 		else if(state == GameState.End)
 		{
-			GUI.skin.label.fontSize = (int)(Screen.width / 40);
+			GUI.skin.label.fontSize = Screen.width / 40;
 			GUI.skin.label.fontStyle = FontStyle.Normal;
 			
 			if(time <= 0)
@@ -304,7 +304,7 @@ public class EndlessManager : ManagerBaseClass
 			GUI.DrawTexture(GUITools.GetRect(0, 0, 0.6f, 0.2f), GUITools.GetInstance().textures[19], ScaleMode.StretchToFill, true, 1);
 			GUI.skin.label.alignment = TextAnchor.MiddleCenter;
 			GUI.skin.label.fontStyle = FontStyle.Bold;
-			GUI.skin.label.fontSize = (int)(Screen.width / 30);
+			GUI.skin.label.fontSize = Screen.width / 30;
 			if(isNewHighscore)
 				GUI.Label(GUITools.GetRect(0.12f, 0, 0.36f, 0.2f), Localization.GetText(125));
 			else

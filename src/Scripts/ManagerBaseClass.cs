@@ -91,9 +91,9 @@ public class ManagerBaseClass : MonoBehaviour
 
 	public static void DestroyManager()
 	{
-		if ((bool)(UnityEngine.Object)manager)
+		if (manager)
 		{
-			UnityEngine.Object.Destroy(manager.gameObject);
+			Destroy(manager.gameObject);
 		}
 		manager = null;
 	}
@@ -101,46 +101,44 @@ public class ManagerBaseClass : MonoBehaviour
 	public virtual void Awake()
 	{
 		manager = this;
-		UnityEngine.Object.DontDestroyOnLoad(gameObject);
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Spawn");
-		if (array.Length != 15)
+		DontDestroyOnLoad(gameObject);
+		GameObject[] found = GameObject.FindGameObjectsWithTag("Spawn");
+		if (found.Length != 15)
 		{
-			Debug.LogError("Invalid number of Spawns in scene: " + array.Length + ", should be 15!");
+			Debug.LogError("Invalid number of Spawns in scene: " + found.Length + ", should be 15!");
 		}
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject spawnObject in found)
 		{
-			Spawn spawn = gameObject.GetComponent("Spawn") as Spawn;
-			spawns[spawn.id] = gameObject;
+			Spawn spawn = spawnObject.GetComponent("Spawn") as Spawn;
+			spawns[spawn.id] = spawnObject;
 		}
-		array = GameObject.FindGameObjectsWithTag("Arrow");
-		if (array.Length != 4)
+		found = GameObject.FindGameObjectsWithTag("Arrow");
+		if (found.Length != 4)
 		{
-			Debug.LogError("Invalid number of Playerarrows in scene: " + array.Length + ", should be 4!");
+			Debug.LogError("Invalid number of Playerarrows in scene: " + found.Length + ", should be 4!");
 		}
-		GameObject[] array3 = array;
-		foreach (GameObject gameObject2 in array3)
+		foreach (GameObject arrow in found)
 		{
-			if ((gameObject2 as UnityEngine.Object).name.Equals("BallArrow 0"))
+			if (arrow.name.Equals("BallArrow 0"))
 			{
-				playerArrows[0] = gameObject2;
+				playerArrows[0] = arrow;
 			}
-			if ((gameObject2 as UnityEngine.Object).name.Equals("BallArrow 1"))
+			if (arrow.name.Equals("BallArrow 1"))
 			{
-				playerArrows[1] = gameObject2;
+				playerArrows[1] = arrow;
 			}
-			if ((gameObject2 as UnityEngine.Object).name.Equals("PlayerArrow 0"))
+			if (arrow.name.Equals("PlayerArrow 0"))
 			{
-				playerArrows[2] = gameObject2;
+				playerArrows[2] = arrow;
 			}
-			if ((gameObject2 as UnityEngine.Object).name.Equals("PlayerArrow 1"))
+			if (arrow.name.Equals("PlayerArrow 1"))
 			{
-				playerArrows[3] = gameObject2;
+				playerArrows[3] = arrow;
 			}
 		}
 		for (int j = 0; j < 4; j++)
 		{
-			if ((UnityEngine.Object)playerArrows[j] == (UnityEngine.Object)null)
+			if (playerArrows[j] == null)
 			{
 				Debug.LogError("PlayerArrow " + j + " is null");
 			}
@@ -154,23 +152,23 @@ public class ManagerBaseClass : MonoBehaviour
 		}
 		goalScripts[0] = goals[0].GetComponent("Goal") as Goal;
 		goalScripts[1] = goals[1].GetComponent("Goal") as Goal;
-		GameObject gameObject3 = GameObject.FindGameObjectWithTag("MainCamera");
-		if ((UnityEngine.Object)gameObject3 == (UnityEngine.Object)null)
+		GameObject cameraObject = GameObject.FindGameObjectWithTag("MainCamera");
+		if (cameraObject == null)
 		{
 			Debug.LogError("No main camera in scene");
 		}
-		cameras[0] = gameObject3.GetComponent("Camera") as Camera;
-		cameraScript[0] = gameObject3.GetComponent("CameraScript") as CameraScript;
+		cameras[0] = cameraObject.GetComponent("Camera") as Camera;
+		cameraScript[0] = cameraObject.GetComponent("CameraScript") as CameraScript;
 		cameraScript[0].startRotation = 1 - GameSettings.settings.cameraRotation / 2;
 		cameras[0].rect = new Rect(0f, 0f, 1f, 1f);
-		gameObject3 = GameObject.FindGameObjectWithTag("Camera 1");
-		if ((UnityEngine.Object)gameObject3 == (UnityEngine.Object)null)
+		cameraObject = GameObject.FindGameObjectWithTag("Camera 1");
+		if (cameraObject == null)
 		{
 			Debug.LogError("No second camera in scene!");
 		}
-		cameras[1] = gameObject3.GetComponent("Camera") as Camera;
+		cameras[1] = cameraObject.GetComponent("Camera") as Camera;
 		cameras[1].enabled = false;
-		cameraScript[1] = gameObject3.GetComponent("CameraScript") as CameraScript;
+		cameraScript[1] = cameraObject.GetComponent("CameraScript") as CameraScript;
 		cameraScript[1].startRotation = 1 - GameSettings.settings.cameraRotation / 2;
 		cameraScript[1].enabled = false;
 	}
@@ -185,9 +183,9 @@ public class ManagerBaseClass : MonoBehaviour
 		CrowdManager.manager.DeleteSpectators();
 		playerScript[0].EndGame();
 		playerScript[1].EndGame();
-		UnityEngine.Object.Destroy(players[0]);
-		UnityEngine.Object.Destroy(players[1]);
-		UnityEngine.Object.Destroy(ball);
+		Destroy(players[0]);
+		Destroy(players[1]);
+		Destroy(ball);
 		Vector3 position = cameras[0].transform.position;
 		position.z = -11f;
 		cameras[0].transform.position = position;
@@ -206,11 +204,11 @@ public class ManagerBaseClass : MonoBehaviour
 		pause = false;
 		goalScripts[0].SetScale(1f);
 		goalScripts[1].SetScale(1f);
-		ball = (GameObject)UnityEngine.Object.Instantiate(ballPrefab, Vector3.zero, Quaternion.identity);
+		ball = Instantiate(ballPrefab, Vector3.zero, Quaternion.identity);
 		ballScript = ball.GetComponent("Ball") as Ball;
 		players = new GameObject[2];
-		players[0] = (GameObject)UnityEngine.Object.Instantiate(player0Prefab, Vector3.zero, Quaternion.identity);
-		players[1] = (GameObject)UnityEngine.Object.Instantiate(player1Prefab, Vector3.zero, Quaternion.identity);
+		players[0] = Instantiate(player0Prefab, Vector3.zero, Quaternion.identity);
+		players[1] = Instantiate(player1Prefab, Vector3.zero, Quaternion.identity);
 		playerScript[0] = players[0].GetComponent("Player") as Player;
 		playerScript[1] = players[1].GetComponent("Player") as Player;
 		playerScript[0].otherPlayer = players[1];
@@ -310,16 +308,7 @@ public class ManagerBaseClass : MonoBehaviour
 
 	public virtual bool IsPlaying()
 	{
-		bool num = state == GameState.Goal;
-		if (!num)
-		{
-			num = state == GameState.Playing;
-		}
-		if (!num)
-		{
-			num = state == GameState.Out;
-		}
-		return num;
+		return state == GameState.Goal || state == GameState.Playing || state == GameState.Out;
 	}
 
 	public virtual float getTimeValue(float timeInSeconds)

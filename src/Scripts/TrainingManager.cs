@@ -79,7 +79,7 @@ public class TrainingManager : ManagerBaseClass
 	public override void StartGame()
 	{
 		base.StartGame();
-		Time.timeScale = 0.5f + 0.2f * (float)GameSettings.settings.trainingSpeed;
+		Time.timeScale = 0.5f + 0.2f * GameSettings.settings.trainingSpeed;
 		players[1].transform.position = new Vector3(-80f, 0f, 0f);
 		playerScript[0].StartGame(playerData[0], 1, GameSettings.settings, null);
 		playerScript[1].StartGame(playerData[1], 2, GameSettings.settings, typeof(TrainKI));

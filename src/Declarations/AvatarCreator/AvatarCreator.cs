@@ -70,20 +70,20 @@ public class AvatarCreator : MonoBehaviour
 		
 		// the avatar is default visible
 		cameraScript = GameObject.FindGameObjectWithTag("MainCamera").GetComponent("CameraScript") as CameraScript;
-		avatar = Instantiate(avatarPrefab, Camera.main.ViewportToWorldPoint(new Vector3(0.75f, 0.1f, 10.0f)), Quaternion.identity) as GameObject;
+		avatar = Instantiate(avatarPrefab, Camera.main.ViewportToWorldPoint(new Vector3(0.75f, 0.1f, 10.0f)), Quaternion.identity);
 		avatarScript = avatar.GetComponent("PlayerAvatar") as PlayerAvatar;
 		avatarScript.Init ();
 		cameraScript.target = avatar;
 		cameraScript.offset = -5f;
 		cameraScript.SetMode (CameraMode.Follow);
 		
-		colorPicker = Instantiate(colorPickerPrefab, new Vector3(0,0,0), Quaternion.identity) as GameObject;
+		colorPicker = Instantiate(colorPickerPrefab, new Vector3(0,0,0), Quaternion.identity);
 		colorPickerScript = colorPicker.GetComponent("GUIColorPicker") as GUIColorPicker;
 		colorPickerScript.SetRect (0.02f, 0.2f, 0.47f, 0.78f);
 		colorPickerScript.onClickButton = new GUIFunctionCallable<Color>(ApplyColor);
 		colorPickerScript.onChangeColor = new GUIFunctionCallable<Color>(SetSkinColor);
 		
-		buttonheight = 0.1f * (float)Screen.width / (float)Screen.height;
+		buttonheight = 0.1f * Screen.width / Screen.height;
 		
 		Object[] hairMeshes = Resources.LoadAll("Hair", typeof(Mesh));
 		hairStyleNames = new string[hairMeshes.Length];
@@ -113,7 +113,7 @@ public class AvatarCreator : MonoBehaviour
 			shoeMatNames[i] = (shoeMats[i] as Material).name;
 		currentShoeMat = 0;
 		
-		texturePicker = Instantiate(texturePickerPrefab, new Vector3(0,0,0), Quaternion.identity) as GameObject;
+		texturePicker = Instantiate(texturePickerPrefab, new Vector3(0,0,0), Quaternion.identity);
 		texturePickerScript = texturePicker.GetComponent("GUITexturePicker") as GUITexturePicker;
 		texturePickerScript.textures = trikots;
 		texturePickerScript.onClickButton = new GUIFunctionCallable<int>(ApplyTrikot);
@@ -148,7 +148,7 @@ public class AvatarCreator : MonoBehaviour
 			avatarScript.DisableRenderer();
 			break;
 		case CreatorState.Load: 
-			avatarLoader = Instantiate(avatarLoaderPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			avatarLoader = Instantiate(avatarLoaderPrefab, Vector3.zero, Quaternion.identity);
 			AvatarLoader avatarLoaderScript = avatarLoader.GetComponent("AvatarLoader") as AvatarLoader;
 			
 			avatarLoaderScript.action = new GUIFunctionCallable(LeaveAvatarLoader);
@@ -157,7 +157,7 @@ public class AvatarCreator : MonoBehaviour
 			AdMobPlugin.HideBannerView();
 			break;
 		case CreatorState.Delete: 
-			avatarLoader = Instantiate(avatarLoaderPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			avatarLoader = Instantiate(avatarLoaderPrefab, Vector3.zero, Quaternion.identity);
 			AvatarLoader avatarLoaderScript2 = avatarLoader.GetComponent("AvatarLoader") as AvatarLoader;
 			
 			avatarLoaderScript2.action = new GUIFunctionCallable(DeleteAvatarCallback);

@@ -31,7 +31,7 @@ public class CrowdManager : MonoBehaviour
 		for (int i = 0; i < 16; i++)
 		{
 			int stand = i / 8;
-			GameObject spectator = Instantiate(this.spectatorPrefab, new Vector3((stand * 2 - 1) * (6 + i % 8 * 4), 1, 10), Quaternion.identity) as GameObject;
+			GameObject spectator = Instantiate(this.spectatorPrefab, new Vector3((stand * 2 - 1) * (6 + i % 8 * 4), 1, 10), Quaternion.identity);
 			spectator.GetComponent<Renderer>().material = Resources.Load("Trikots/" + this.standTrikots[stand], typeof(Material)) as Material;
 			this.spectators.Add(spectator);
 		}

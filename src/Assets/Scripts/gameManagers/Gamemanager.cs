@@ -209,7 +209,7 @@ public class Gamemanager : ManagerBaseClass {
 			int loser = GetOther(winner);
 			RespawnPlayers(13, 11, 9);//middle, enemy
 			if(winner!= 2) {//Only for one won
-				konfetties = (GameObject)GameObject.Instantiate(konfettiePrefab, players[winner].transform.position+new Vector3(0,10-((GameSettings.settings.cameraDistance+11)*0.3f),0),Quaternion.identity);
+				konfetties = Instantiate(konfettiePrefab, players[winner].transform.position+new Vector3(0,10-((GameSettings.settings.cameraDistance+11)*0.3f),0),Quaternion.identity);
 			}
 			int kiPointsGain = Mathf.Max(0, (scores[0]-scores[1])*GameSettings.GetAIPoints());
 			rankingPointsDSPString = new string[9];
