@@ -1,9 +1,5 @@
 using System;
 using UnityEngine;
-using System.Xml.Serialization;
-using System.Runtime.CompilerServices;
-
-using Object = UnityEngine.Object;
 
 [Serializable()]
 public class PlayerAvatar : MonoBehaviour
@@ -209,8 +205,5 @@ public class PlayerAvatar : MonoBehaviour
     public virtual Texture GetFlag()
     {
         return trikot.mainTexture;
-    }
-    public virtual void Main()
-    {
     }
 }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml;
 using UnityEngine;
 using System.Xml.Serialization;
-using System.Runtime.CompilerServices;
 using Path = System.IO.Path;
 using Directory = System.IO.Directory;
 using File = System.IO.File;

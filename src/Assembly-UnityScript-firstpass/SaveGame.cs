@@ -1,8 +1,5 @@
 using System;
-using System.IO;
 using UnityEngine;
-using System.Runtime.CompilerServices;
-using Object = UnityEngine.Object;
 using Path = System.IO.Path;
 using File = System.IO.File;
 

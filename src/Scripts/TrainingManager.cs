@@ -17,11 +17,10 @@ public class TrainingManager : ManagerBaseClass
 		base.LeaveGame();
 	}
 
-	public virtual void FixedUpdate()
+	public override void FixedUpdate()
 	{
 		deltaTime = Time.deltaTime;
-		GameState gameState = state;
-		if (gameState == GameState.Kickoff)
+		if (state == GameState.Kickoff)
 		{
 			time -= deltaTime;
 			if (!(time > 0f))
@@ -29,7 +28,7 @@ public class TrainingManager : ManagerBaseClass
 				SetState(GameState.Playing, 0);
 			}
 		}
-		else if (gameState == GameState.Goal)
+		else if (state == GameState.Goal)
 		{
 			MovePlayers();
 			time -= deltaTime;
@@ -38,7 +37,7 @@ public class TrainingManager : ManagerBaseClass
 				SetState(GameState.Kickoff, 0);
 			}
 		}
-		else if (gameState == GameState.GoalKick)
+		else if (state == GameState.GoalKick)
 		{
 			time -= deltaTime;
 			if (!(time > 0f))
@@ -46,7 +45,7 @@ public class TrainingManager : ManagerBaseClass
 				SetState(GameState.Playing, 0);
 			}
 		}
-		else if (gameState == GameState.Out)
+		else if (state == GameState.Out)
 		{
 			time -= deltaTime;
 			if (!(time > 0f))
@@ -54,7 +53,7 @@ public class TrainingManager : ManagerBaseClass
 				SetState(GameState.GoalKick, hasGoalKick);
 			}
 		}
-		else if (gameState == GameState.Playing)
+		else if (state == GameState.Playing)
 		{
 			playerScript[1].state.pos = new Vector3(-80f, 0f, 0f);
 			if (!pause)
@@ -62,7 +61,7 @@ public class TrainingManager : ManagerBaseClass
 				MovePlayers();
 			}
 		}
-		else if (gameState == GameState.End)
+		else if (state == GameState.End)
 		{
 			time -= deltaTime / Time.timeScale;
 			MovePlayers();
@@ -95,12 +94,11 @@ public class TrainingManager : ManagerBaseClass
 	public override void SetState(GameState newState, int para)
 	{
 		base.SetState(newState, para);
-		GameState gameState = newState;
-		if (gameState == GameState.Menu)
+		if (newState == GameState.Menu)
 		{
 			ball.transform.position = spawns[9].transform.position;
 		}
-		else if (gameState == GameState.Kickoff)
+		else if (newState == GameState.Kickoff)
 		{
 			cameraScript[0].target = players[0];
 			RespawnPlayers(1, 2, 0);
@@ -109,7 +107,7 @@ public class TrainingManager : ManagerBaseClass
 			playerScript[1].avatarScript.SetAnimation(AvatarAni.Play);
 			GC.Collect();
 		}
-		else if (gameState == GameState.GoalKick)
+		else if (newState == GameState.GoalKick)
 		{
 			cameraScript[0].target = players[0];
 			time = getTimeValue(kickoffTime);
@@ -124,11 +122,11 @@ public class TrainingManager : ManagerBaseClass
 				RespawnPlayers(4, 5, 3);
 			}
 		}
-		else if (gameState == GameState.Playing)
+		else if (newState == GameState.Playing)
 		{
 			cameraScript[0].PlaySound(0);
 		}
-		else if (gameState == GameState.Goal)
+		else if (newState == GameState.Goal)
 		{
 			if (state != GameState.Playing)
 			{
@@ -136,7 +134,7 @@ public class TrainingManager : ManagerBaseClass
 			}
 			time = 0.01f;
 		}
-		else if (gameState == GameState.Out)
+		else if (newState == GameState.Out)
 		{
 			if (state != GameState.Playing)
 			{
@@ -145,7 +143,7 @@ public class TrainingManager : ManagerBaseClass
 			hasGoalKick = para;
 			time = 0.01f;
 		}
-		else if (gameState == GameState.End)
+		else if (newState == GameState.End)
 		{
 			LeaveGame();
 			MainMenu.GetInstance().SetState(MenuState.GameSelection);
@@ -162,21 +160,5 @@ public class TrainingManager : ManagerBaseClass
 		GUI.DrawTexture(GUITools.GetRect(0f, 0f, runline, 1f - jumpline), areaTex[2]);
 		GUI.DrawTexture(GUITools.GetRect(runline, 0f, 1f - 2f * runline, 1f - jumpline), areaTex[3]);
 		GUI.DrawTexture(GUITools.GetRect(1f - runline, 0f, runline, 1f - jumpline), areaTex[4]);
-	}
-
-	private sealed class DrawGUICallable : Boo.Lang.ICallable
-	{
-		private readonly TrainingManager owner;
-
-		public DrawGUICallable(TrainingManager owner)
-		{
-			this.owner = owner;
-		}
-
-		public object Call(object[] args)
-		{
-			owner.DrawGUI();
-			return null;
-		}
 	}
 }

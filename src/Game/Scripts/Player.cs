@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using System.Linq;
-using Boo.Lang;
 
 [Serializable]
 public class Player : MonoBehaviour
@@ -503,6 +501,4 @@ public class Player : MonoBehaviour
 	}
 
 	public virtual int GetID() => ID;
-	
-	public virtual void Main() {}
 }

@@ -66,6 +66,4 @@ public class PlayerArrow : MonoBehaviour
         }
 
     }
-
-	public virtual void Main(){}
 }

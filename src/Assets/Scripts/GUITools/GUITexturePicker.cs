@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using Boo.Lang;
 
 [System.Serializable]
@@ -73,7 +72,6 @@ public class GUITexturePicker : MonoBehaviour
 
 	public virtual void Update()
 	{
-		GUITexturePicker self_ = this;
 		if (!this.isActive)
 			return;
 		this.list.maxScrollDist = this.textures.Length / 2 * (this.texRectHeight + 0.02f) - 0.74f;
@@ -86,7 +84,7 @@ public class GUITexturePicker : MonoBehaviour
 				if (touch.phase == TouchPhase.Ended)
 				{
 					this.input = new Vector2(touch.position.x - this.rect.xMin, Screen.height - touch.position.y - this.rect.yMin);
-					self_.SelectTexture();
+					this.SelectTexture();
 				}
 			}
 		}
@@ -140,21 +138,5 @@ public class GUITexturePicker : MonoBehaviour
 		xScreen = this.selection % 2 * (this.texRectWidth + 0.02f) + 0.005f;
 		yScreen = this.selection / 2 * (this.texRectHeight + 0.02f) + 0.0125f;
 		GUI.DrawTexture(GUITools.GetRect(xScreen, yScreen, this.texRectWidth + 0.01f, this.texRectHeight + 0.015f), this.rectTex, ScaleMode.StretchToFill, true, 5.0f);
-	}
-
-	private sealed class CallableAction : ICallable
-	{
-		private readonly Action action;
-
-		public CallableAction(Action action)
-		{
-			this.action = action;
-		}
-
-		public object Call(object[] args)
-		{
-			this.action();
-			return null;
-		}
 	}
 }

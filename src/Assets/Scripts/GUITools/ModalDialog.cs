@@ -30,10 +30,6 @@ public class ModalDialog : MonoBehaviour
 		this.buttons = DialogButtons.YesNo;
 	}
 
-	static ModalDialog()
-	{
-	}
-
 	public virtual void Start()
 	{
 		this.done = false;

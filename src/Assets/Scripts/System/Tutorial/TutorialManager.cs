@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 //! Defines the tutorial.
 [System.Serializable]
