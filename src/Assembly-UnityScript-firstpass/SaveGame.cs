@@ -33,14 +33,14 @@ public class SaveGame
         save.text = Localization.GetText(136) + Localization.GetText(save.gameType + 5) + "\n";
         switch (save.gameType)
         {
-            case 0:
+            case (int)GameMode.Single:
                 save.text += Localization.GetText(137) + save.scores[0] + ":" + save.scores[1] + "\n" + "Computer: " +
                     Localization.GetText(108 + GameSettings.settings.kiStrength);
                 break;
-            case 1:
+            case (int)GameMode.TwoPlayer:
                 save.text += Localization.GetText(137) + save.scores[0] + ":" + save.scores[1];
                 break;
-            case 2:
+            case (int)GameMode.Endless:
                 save.text += Localization.GetText(126) + " " + save.scores[0];
                 break;
         }

@@ -19,7 +19,7 @@ public class TwoPlayerManager : ManagerBaseClass{
 	public override void Awake(){
 		base.Awake();
 		state = GameState.Menu;
-		managerType = 1;
+		managerType = (int)GameMode.TwoPlayer;
 	}
 	
 	//-----GameFunctions-----   

@@ -27,7 +27,7 @@ public class EndlessManager : ManagerBaseClass
 	{
 		base.Awake();
 		state = GameState.Menu;
-		managerType = 2;
+		managerType = (int)GameMode.Endless;
  		virtualGoal = Instantiate(virtualGoalPrefab, new Vector3(45, 10, 0), Quaternion.identity);
  	}
  	

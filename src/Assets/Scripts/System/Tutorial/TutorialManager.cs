@@ -28,7 +28,7 @@ public class TutorialManager : ManagerBaseClass {
 	public override void Awake() {
 		base.Awake();
 		
-		managerType = 4;
+		managerType = (int)GameMode.Tutorial;
 		StartTutorial();
 	}
 
