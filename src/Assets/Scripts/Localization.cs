@@ -24,13 +24,13 @@ public class Localization : ListWindow {
 	
 	public static void LoadLocalizationList () {
 		TextAsset localizationFile = Resources.Load("Localizations/localizations") as TextAsset;
-		string[] arr = localizationFile.text.Split('\n');
-		localizations = new string[arr.Length];
-		flagNames = new string[arr.Length];
-		for (int i = 0; i < arr.Length; i++) {
-			string[] tmp = arr[i].Split(' ');
-			localizations[i] = tmp[0];
-			flagNames[i] = tmp[1];
+		string[] lines = localizationFile.text.Split('\n');
+		localizations = new string[lines.Length];
+		flagNames = new string[lines.Length];
+		for (int i = 0; i < lines.Length; i++) {
+			string[] parts = lines[i].Split(' ');
+			localizations[i] = parts[0];
+			flagNames[i] = parts[1];
 		}
 	}
 		

@@ -112,19 +112,19 @@ public class StatisticsWindow : ListWindow {
 		
 			string[] resStr = www.text.Split(';');
 			int length = resStr.Length - 2;
-			string[] tmp = resStr[0].Split(',');
-			rank = (int)float.Parse(tmp[0]);
-			if (rank != -2) points = (int)float.Parse(tmp[1]);
+			string[] fields = resStr[0].Split(',');
+			rank = (int)float.Parse(fields[0]);
+			if (rank != -2) points = (int)float.Parse(fields[1]);
 			else points = 0;
-			pointDecay = int.Parse(tmp[2]);
+			pointDecay = int.Parse(fields[2]);
 			
 			ranking = new PlayerRank[length];
 			for (int i = 0; i < length; i++) {
 				ranking[i] = new PlayerRank();
-				tmp = resStr[i+1].Split(',');
-				ranking[i].rank = int.Parse(tmp[0]);
-				ranking[i].name = tmp[1];
-				ranking[i].points = int.Parse(tmp[2]);
+				fields = resStr[i+1].Split(',');
+				ranking[i].rank = int.Parse(fields[0]);
+				ranking[i].name = fields[1];
+				ranking[i].points = int.Parse(fields[2]);
 				if (ranking[i].name.Equals(GameSettings.settings.playerName))
 					ownIndex = i;
 			}

@@ -91,7 +91,7 @@ public class Player : MonoBehaviour
     }
 
 	//sets the avatar of the player
-	public virtual void StartGame(PlayerData d, int playerID, GameSettings GameSettings, Type kiType)
+	public virtual void StartGame(PlayerData d, int playerID, GameSettings settings, Type kiType)
 	{
 
 		ball = GameObject.FindGameObjectWithTag("ball");

@@ -27,12 +27,12 @@ public class PlayerArrow : MonoBehaviour
 
 			if(ManagerBaseClass.manager.GetState() == GameState.Playing)
         {
-			float tmp = 0.5f;
-			if(mode == ArrowMode.X || mode == ArrowMode.negX) tmp = cameraToUse.WorldToViewportPoint(target.position).x;
-			if(mode == ArrowMode.Y || mode == ArrowMode.negY) tmp = cameraToUse.WorldToViewportPoint(target.position).y;
-			if(mode == ArrowMode.Z || mode == ArrowMode.negZ) tmp = cameraToUse.WorldToViewportPoint(target.position).z;
+			float viewportPos = 0.5f;
+			if(mode == ArrowMode.X || mode == ArrowMode.negX) viewportPos = cameraToUse.WorldToViewportPoint(target.position).x;
+			if(mode == ArrowMode.Y || mode == ArrowMode.negY) viewportPos = cameraToUse.WorldToViewportPoint(target.position).y;
+			if(mode == ArrowMode.Z || mode == ArrowMode.negZ) viewportPos = cameraToUse.WorldToViewportPoint(target.position).z;
 
-			if(tmp < 0 || tmp > 1)
+			if(viewportPos < 0 || viewportPos > 1)
 			  {   
 					GetComponent<Renderer>().enabled = true;
 

@@ -187,11 +187,11 @@ public class Gamemanager : ManagerBaseClass {
 		case GameState.Out:
 		if(state != GameState.Playing)
 		return;
-			int tempPara = GetOther(para);//The player the ball is NOT out
-			cameraScript[0].target = players[tempPara];
-			playerScript[tempPara].avatarScript.SetAnimation(AvatarAni.Loose);
+			int other = GetOther(para);//The player the ball is NOT out
+			cameraScript[0].target = players[other];
+			playerScript[other].avatarScript.SetAnimation(AvatarAni.Loose);
 			playerScript[para].avatarScript.SetAnimation(AvatarAni.Idle);
-			playerScript[tempPara].Respawn(spawns[10+tempPara]);
+			playerScript[other].Respawn(spawns[10+other]);
 			playerScript[para].Respawn(spawns[10+para]);
 			cameraScript[0].PlaySound(2);
 			hasGoalKick = para;
@@ -248,9 +248,9 @@ public class Gamemanager : ManagerBaseClass {
 	
 	public override void ResetCameras() {
 		//Cameraview
-					Vector3 temprot = cameras[0].transform.eulerAngles;
-					temprot.z = 0;
-					cameras[0].transform.eulerAngles = temprot;
+					Vector3 angles = cameras[0].transform.eulerAngles;
+					angles.z = 0;
+					cameras[0].transform.eulerAngles = angles;
 					cameras[0].rect = new Rect(0,0,1,1);
 	}
 	
@@ -261,8 +261,8 @@ public class Gamemanager : ManagerBaseClass {
 			GUI.skin.label.alignment = TextAnchor.MiddleLeft;
 			GUI.DrawTexture(GUITools.ingameRects[18],GUITools.GetInstance().textures[21],ScaleMode.StretchToFill, true, 5);//INGAME
 			if(state == GameState.Goal) {
-				float temp = Mathf.Sin(rankingPointsDSPAniTime/0.15f * Mathf.PI);
-				GUI.skin.label.fontSize = (int)(Screen.width / (40 - temp * 10));
+				float curve = Mathf.Sin(rankingPointsDSPAniTime/0.15f * Mathf.PI);
+				GUI.skin.label.fontSize = (int)(Screen.width / (40 - curve * 10));
 			}
 			GUI.Label(GUITools.ingameRects[19],String.Empty+rankingPointsDSP);//RankingGesamt
 			GUI.skin.label.fontSize = Screen.width / 40;
@@ -356,18 +356,18 @@ public class Gamemanager : ManagerBaseClass {
 		GUI.skin.label.alignment = TextAnchor.MiddleCenter;
 		GUI.Label(GUITools.ingameRects[7],":");
 		GUI.skin.label.fontSize = GUI.skin.label.fontSize-10;
-		float tempTime = timeLeft;
-		if(tempTime <= 0)
-		tempTime = 0;
-		GUI.Label(GUITools.ingameRects[8],Utils.ToTimeStr(tempTime));//time left
+		float timeLeftLocal = timeLeft;
+		if(timeLeftLocal <= 0)
+		timeLeftLocal = 0;
+		GUI.Label(GUITools.ingameRects[8],Utils.ToTimeStr(timeLeftLocal));//time left
 		GUI.skin.label.fontStyle = FontStyle.Normal;
 	}
 	
 	public override void SaveGameToFile() {
-		string temp = CreateSaveGame();
-		temp += String.Empty+timeLeft+";"+rankingPoints+";";
+		string saveGame = CreateSaveGame();
+		saveGame += String.Empty+timeLeft+";"+rankingPoints+";";
 			
-		PostSave(temp);//to file
+		PostSave(saveGame);//to file
 	}
 	
 	public override void LoadGame() {

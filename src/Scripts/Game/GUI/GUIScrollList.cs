@@ -23,7 +23,7 @@ public class GUIScrollList : MonoBehaviour {
 	private Rect viewRect;
 	private Rect scrollRect;
 	private Vector2 startPosition;
-	public float tmp;
+	public float dragDistance;
 	private bool startedInList;
 	
 	public GUIScrollList() {
@@ -92,8 +92,8 @@ public class GUIScrollList : MonoBehaviour {
 							this.startedInList = false;
 						}
 					} else if(phase == TouchPhase.Moved){
-						this.tmp = Mathf.Abs(pos.y-this.startPosition.y);
-						if(this.startedInList && (Mathf.Abs(touch.deltaPosition.y) > this.scrollThreshold || ! ( this.tmp <= Screen.height*0.1f))){
+						this.dragDistance = Mathf.Abs(pos.y-this.startPosition.y);
+						if(this.startedInList && (Mathf.Abs(touch.deltaPosition.y) > this.scrollThreshold || ! ( this.dragDistance <= Screen.height*0.1f))){
 							this.scrollPosition += touch.deltaPosition.y;
 							this.lastDelta = touch.deltaPosition;
 							this.moved = true;
@@ -104,8 +104,8 @@ public class GUIScrollList : MonoBehaviour {
 						this.acceleration = 0;
 					} else if(phase == TouchPhase.Ended){
 						this.releaseTime = Time.time;
-						this.tmp = Mathf.Abs(pos.y-this.startPosition.y);
-						if(this.startedInList && (Mathf.Abs(touch.deltaPosition.y) > this.scrollThreshold || ! ( this.tmp <= Screen.height*0.1f))){
+						this.dragDistance = Mathf.Abs(pos.y-this.startPosition.y);
+						if(this.startedInList && (Mathf.Abs(touch.deltaPosition.y) > this.scrollThreshold || ! ( this.dragDistance <= Screen.height*0.1f))){
 							this.acceleration = this.lastDelta.y/touch.deltaTime;
 						} 
 						this.moved = this.acceleration != 0;
