@@ -217,12 +217,12 @@ public class TwoPlayerManager : ManagerBaseClass{
 				if (scores[0] < scores[1]) winner = 1;
 				if (scores[0] == scores[1]) winner = 2;
 				if (winner != 2) cameraScript[0].target = players[winner];
-				int other2 = GetOther(winner);
+				int loser = GetOther(winner);
 				RespawnPlayers(13,11,9);
 				if (winner != 2) konfetties = Instantiate(konfettiePrefab, players[winner].transform.position+new Vector3(0,10 -(GameSettings.settings.cameraDistance + 11)*0.3f,0),Quaternion.identity);
 				if (winner < 2){
 					playerScript[winner].avatarScript.SetAnimation(AvatarAni.Win);
-					playerScript[other2].avatarScript.SetAnimation(AvatarAni.Loose);
+					playerScript[loser].avatarScript.SetAnimation(AvatarAni.Loose);
 					CrowdManager.manager.AnimateStand(winner,-1);
 				} else {
 					playerScript[0].avatarScript.SetAnimation(AvatarAni.Loose);
@@ -321,7 +321,6 @@ public class TwoPlayerManager : ManagerBaseClass{
 	}
 
 	public override void DrawScore(){
-		int height = Screen.height;
 		float multi = (Screen.width*0.5f)/Screen.height*0.9f;
 		
 		GUI.DrawTexture(GUITools.ingameRects[9],GUITools.GetInstance().textures[15],ScaleMode.StretchToFill,true,5f);

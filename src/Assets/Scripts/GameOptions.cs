@@ -33,8 +33,6 @@ public class GameOptions : ListWindow {
 		
 		float startRowY = 0.03f;
 		float rowY = startRowY;
-		
-		float rowOffsetY = camDistY + 0.04f;
 
 		GUITools gui = GUITools.GetInstance();
 		

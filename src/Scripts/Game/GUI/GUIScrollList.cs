@@ -138,7 +138,7 @@ public class GUIScrollList : MonoBehaviour {
 		GUI.skin.verticalScrollbarThumb.fixedWidth = 0;
 		GUI.skin.verticalScrollbar.fixedWidth = 0;
 		GUI.skin.horizontalScrollbar.fixedHeight = 0;
-		Vector2 pos = GUI.BeginScrollView(this.viewRect, new Vector2(0, this.scrollPosition), new Rect(0, 0, this.viewRect.width, this.viewRect.height+this.maxScrollDist*Screen.height));
+		GUI.BeginScrollView(this.viewRect, new Vector2(0, this.scrollPosition), new Rect(0, 0, this.viewRect.width, this.viewRect.height+this.maxScrollDist*Screen.height));
 		{
 			for(int x = 0; x < this.viewRect.width/GUITools.GetInstance().listBackRectSize; x++){
 				for(int y = 0; y < (this.viewRect.height+this.maxScrollDist*Screen.height)/GUITools.GetInstance().listBackRectSize; y++){
