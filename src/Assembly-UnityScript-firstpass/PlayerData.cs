@@ -79,6 +79,7 @@ public class PlayerData
         np.hairMatName = hairMatName;
         np.hairName = hairName;
         np.name = name;
+        np.faceName = faceName;
         np.shoeMatName = shoeMatName;
         np.skinColor = skinColor;
         np.trikotName = trikotName;

@@ -238,7 +238,7 @@ public class TwoPlayerManager : ManagerBaseClass{
 		cameras[1].enabled = false;
 		cameraScript[1].enabled = false;
 
-		for (int i=0;i<3;i++) arrowScripts[i].mode = ArrowMode.X;
+		for (int i=0;i<4;i++) arrowScripts[i].mode = ArrowMode.X;
 
 		Vector3 angles = cameras[1].transform.eulerAngles;
 		angles.z = 0;

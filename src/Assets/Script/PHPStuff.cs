@@ -269,7 +269,7 @@ public class PHPStuff : MonoBehaviour
 			GameSettings.settings.aiValues = new float[5];
 			GameSettings.settings.aiPoints = new int[5];
 			
-			if (response.Length >= 12)
+			if (response.Length >= 14)
 			{
 				serverVersion = response[0];
 				if (response[1] == "1")

@@ -516,6 +516,7 @@ public class AvatarCreator : MonoBehaviour
 		GUITools.GetInstance().DeleteGUIFunction(functionID);
 		Destroy(avatar);
 		Destroy(colorPicker);
+		Destroy(texturePicker);
 	}
 	
 	public virtual void ClickMenuButton () 

@@ -414,7 +414,7 @@ public class Player : MonoBehaviour
 
 				//jump higher when behind ball
 				if(ballDir <= 0)
-					state.vel.y += 6;
+					newState.vel.y += 6;
 			}
 			else 
 			{

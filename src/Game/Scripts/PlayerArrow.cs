@@ -53,7 +53,7 @@ public class PlayerArrow : MonoBehaviour
 	                		transform.position = cameraToUse.ViewportToWorldPoint(new Vector3( yOffset, 0.5f - Mathf.Sign(screenSide.x) * 0.4f, zOffset));
 							break;
 						case ArrowMode.Z:
-	                		transform.position = cameraToUse.ViewportToWorldPoint(new Vector3( yOffset, zOffset, 0.5f - Mathf.Sign(screenSide.x) * 0.4f));
+	                		transform.position = cameraToUse.ViewportToWorldPoint(new Vector3( yOffset, zOffset, 0.5f + Mathf.Sign(screenSide.x) * 0.4f));
 							break;
 						case ArrowMode.negZ:
 	                		transform.position = cameraToUse.ViewportToWorldPoint(new Vector3( yOffset, zOffset, 0.5f - Mathf.Sign(screenSide.x) * 0.4f));

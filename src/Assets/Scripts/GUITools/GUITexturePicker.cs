@@ -74,7 +74,7 @@ public class GUITexturePicker : MonoBehaviour
 	{
 		if (!this.isActive)
 			return;
-		this.list.maxScrollDist = this.textures.Length / 2 * (this.texRectHeight + 0.02f) - 0.74f;
+		this.list.maxScrollDist = (this.textures.Length + 1) / 2 * (this.texRectHeight + 0.02f) - 0.74f;
 		if (Input.touchCount > 0)
 		{
 			Touch[] touches = Input.touches;
